@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// Stackable, so several bleeds can run on one target at once.
+/// </summary>
+public class BuffOfBleeding : Buff {
+
+    private const string buffName = "Bleeding";
+
+    private const string iconPath = "";
+
+    private const string graphicRefPath = "ParticleEffects/BleedingBuff";
+
+    private Character attacker;
+    private int damagerPerTurn;
+
+	private GameObject effectObject;
+		 
+	public BuffOfBleeding(Character attacker, int damagerPerTurn, int buffDuration) {
+
+        SetUp(buffName, string.Empty, buffDescription, buffDuration, graphicRefPath, true);
+
+        this.attacker = attacker;
+        this.damagerPerTurn = damagerPerTurn;    
+    }
+
+	private void ShowEffect() {
+
+		// Show effect.
+		effectObject = GameObject.Instantiate(Resources.Load(GetGraphicRefPath())) as GameObject;
+		// Placed at a world position and not parented, so the effect does not follow the owner.
+		effectObject.transform.position = GetOwner().effectContainerRef.position + new Vector3(-0.2f, 0f, 0f);
+
+        ParticleSystemHandler.PlayAllParticleSystems(effectObject);
+
+	}
+
+	public override string GetBuffDescription() {
+		return "Inflict " + damagerPerTurn + " per turn for " + GetBuffTimer() + " second(s).";
+	}
+
+	public override void Execute ()
+	{
+		ShowEffect();
+
+        // Each Execute call deals the per-turn damage once and spawns a new effect object.
+        GetOwner().TakeDamage(damagerPerTurn, attacker, false, true, false, 1f);
+	}
+
+    public override void OnOwnerSet()
+    {
+        if (GetOwner() is EnemyCharacter)
+        {
+            (GetOwner() as EnemyCharacter).GetEnemyHudComponent().ShowBleedingBuffIcon();
+        }
+    }
+
+    public override void OnBeingRemoved()
+    {
+        // Only the latest effect object is held, so earlier ones from repeated Execute calls stay
+        // in the scene.
+        GameObject.Destroy(effectObject);
+
+        if (GetOwner() is EnemyCharacter)
+        {
+            (GetOwner() as EnemyCharacter).GetEnemyHudComponent().HideBleedingBuffIcon();
+        }
+
+    }
+}

@@ -1,0 +1,66 @@
+using UnityEngine;
+using System.Collections;
+
+public class CameraShake : MonoBehaviour
+{
+	public float			shakeDuration = .25f;
+	public float			magnitudeX = .1f;
+	public float			magnitudeY = .1f;
+
+	float					currentShakeDuration;
+	float					currentMagnitudeX;
+	float					currentMagnitudeY;
+	Vector3					originalCamPos;
+
+
+	public void Shake()
+	{
+		Shake( shakeDuration, magnitudeX, magnitudeY );
+	}
+
+	public void Shake( float duration, float magnitudeX, float magnitudeY )
+	{
+		currentShakeDuration = duration;
+		currentMagnitudeX = magnitudeX;
+		currentMagnitudeY = magnitudeY;
+
+		StartCoroutine("RunShaking");
+	}
+
+	/// <summary>
+	/// The start position is captured at each run, so starting a shake while another is running
+	/// makes the shifted position the new rest point.
+	/// </summary>
+	IEnumerator RunShaking() {
+		float elapsed = 0.0f;
+		originalCamPos = transform.position;
+
+		while (elapsed < currentShakeDuration) {
+
+			elapsed += Time.deltaTime;          
+			float percentComplete = elapsed / currentShakeDuration;         
+			// The damper is 1 for the first 75% of the shake and then falls linearly to 0 at the
+			// end.
+			float damper = 1.0f - Mathf.Clamp(4.0f * percentComplete - 3.0f, 0.0f, 1.0f);
+			float x = Random.value * 2.0f - 1.0f;
+			float y = Random.value * 2.0f - 1.0f;
+			x *= currentMagnitudeX * damper;
+			y *= currentMagnitudeY * damper;
+
+			transform.position = new Vector3(originalCamPos.x + x, originalCamPos.y + y, originalCamPos.z);
+
+			yield return null;
+		}
+
+		transform.position = originalCamPos;
+	}
+
+	public void StopShaking(){
+
+		StopCoroutine("RunShaking");
+		// The original position is restored even if the coroutine stopped partway.
+		transform.position = originalCamPos;
+
+	}
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ConsumableItem : Item {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
