@@ -23,7 +23,8 @@ namespace UnityEngine
         internal static readonly List<Animator> ticking = new List<Animator>();
         static readonly List<(Object o, double at)> doomed = new List<(Object, double)>();
         static string pendingScene;
-        static bool inFrame, building;
+        static readonly List<Component> unfilled = new List<Component>();
+        static bool inFrame, building, deferFill;
         static int tick;
         internal static int frame;
         internal static double time, unscaledTime;
@@ -56,7 +57,8 @@ namespace UnityEngine
             PlayerPrefs.Load();
         }
 
-        // Names a scene and the code that builds its root objects (run by LoadScene; scripts wake after it).
+        // Names a scene and the code that builds its root objects (run by LoadScene). After it, the object fields it left
+        // null on placeholders are wired, then the scripts wake in the order it added them.
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
 
         // What Application.LoadLevel does: at the end of the current frame, or at once between frames.
@@ -67,8 +69,14 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.kept) Kill(go);
             Scene = name;
             int first = objects.Count;
-            building = true;
-            try { build(); } finally { building = false; }
+            building = deferFill = true;
+            try
+            {
+                build();
+                deferFill = false;
+                foreach (Component c in unfilled.ToArray()) if (!c.destroyed) Serial.Fill(c);
+            }
+            finally { building = deferFill = false; unfilled.Clear(); }
             foreach (GameObject go in objects.Skip(first).ToArray()) if (go.transform.parent == null) Refresh(go);
         }
 
@@ -214,7 +222,8 @@ namespace UnityEngine
             go.components.Add(c);
             MonoBehaviour b = c as MonoBehaviour;
             if (b != null && !go.asset) behaviours.Add(b);
-            if (go.placeholder) Serial.Fill(c);
+            if (go.placeholder && deferFill) unfilled.Add(c);
+            else if (go.placeholder) Serial.Fill(c);
             if (b != null && go.live && !building)
             {
                 b.awoken = true;
