@@ -334,9 +334,17 @@ namespace UnityEngine
         static readonly HashSet<string> engineSpaces = new HashSet<string> { "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "UnityEngine.Events", "UnityEngine.Audio", "UnityEngine.SocialPlatforms", "UnityEngine.SceneManagement" };
         internal static bool IsEngine(Type t) => t.Assembly == typeof(Player).Assembly && t.Namespace != null && engineSpaces.Contains(t.Namespace);
 
-        // The scripts' and the other stand-ins' static fields, as a new process would have them.
+        // The scripts' and the other stand-ins' static fields, as a new process would have them: their first values are
+        // kept at the first Reset and put back (collections as fresh copies) at each later one.
+        static List<(FieldInfo f, object v)> statics;
         static void ResetStatics()
         {
+            if (statics != null)
+            {
+                foreach ((FieldInfo f, object v) in statics) f.SetValue(null, Fresh(v));
+                return;
+            }
+            statics = new List<(FieldInfo, object)>();
             HashSet<Type> types = new HashSet<Type>();
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
@@ -350,10 +358,17 @@ namespace UnityEngine
             }
             foreach (Type t in types)
             {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                try { t.TypeInitializer?.Invoke(null, null); } catch (TargetInvocationException e) { Report(e.InnerException); }
+                    if (!f.IsLiteral && !f.IsInitOnly) statics.Add((f, Fresh(f.GetValue(null))));
             }
+        }
+
+        static object Fresh(object v)
+        {
+            if (v is Array a) return a.Clone();
+            if (!(v is IEnumerable) || v is string) return v;
+            try { return Activator.CreateInstance(v.GetType(), v); } catch (Exception) { return v; }
         }
     }
 }
