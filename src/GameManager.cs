@@ -203,7 +203,7 @@ public class GameManager : MonoBehaviour
 
             if (weapon == null) continue;
 
-            if (weapon.GetInfo().GetItemType() == ItemData.ItemType.Weapon)
+            if (weapon.GetInfo().GetItemType() == ItemData.ItemType.sword)
             {
                 weaponlist = "Sword";
                 break;
@@ -260,7 +260,7 @@ public class GameManager : MonoBehaviour
             {
                 MessageBox.Close(_event);
                 GoToMainMenu();
-            });
+            }, null);
         }
     }
 
@@ -960,7 +960,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = 0; i < mapWidth; i++)
             {
-                if (dungeonRef.GetTile(i, j) != Dungeon.Tile.Nothing)
+                if (dungeonRef.GetTile(i, j) != Dungeon.Tile.Unused)
                 {
                     GameObject clone = new GameObject();
 

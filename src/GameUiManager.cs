@@ -376,7 +376,7 @@ public class GameUiManager : MonoBehaviour
             bool isSkillEnabled = false;
             Skill currentSkill = skillButton.GetSelectedSkill();
 
-            if (currentSkill.GetInfo().GetSkillType() == Skill.ESkillType.HOSTILE)
+            if (currentSkill.GetInfo().GetSkillType() == SkillData.SkillTypes.ACTIVE)
             {
                 int result = 0;
 
@@ -411,7 +411,7 @@ public class GameUiManager : MonoBehaviour
             }
             else
             {
-                // Non-hostile skills skip the weapon and cooldown checks and are always enabled.
+                // Passive skills skip the weapon and cooldown checks and are always enabled.
                 isSkillEnabled = true;
             }
 
@@ -424,7 +424,7 @@ public class GameUiManager : MonoBehaviour
                 skillButton.SetNoWarningMessage1();
             }
 
-            if (currentSkill.GetInfo().GetSkillType() == Skill.ESkillType.HOSTILE)
+            if (currentSkill.GetInfo().GetSkillType() == SkillData.SkillTypes.ACTIVE)
             {
                 skillButton.UpdateCooldown();
             }
@@ -449,8 +449,8 @@ public class GameUiManager : MonoBehaviour
             bool isConditionMet = false;
             Skill currentSkill = _skillButton.GetSelectedSkill();
 
-            // Don't update the healing skill
-            if (currentSkill.GetInfo().GetSkillType() == Skill.ESkillType.HOSTILE)
+            // Don't update the passive skill
+            if (currentSkill.GetInfo().GetSkillType() == SkillData.SkillTypes.ACTIVE)
             {
                 // Check if the skill is used in this turn
                 if (!currentSkill.GetIsUsed())

@@ -59,6 +59,7 @@ public class GooglePlayServiceController : MonoBehaviour
         // googleAnalytics must be assigned on the prefab, because the session starts as soon as
         // the object wakes.
         googleAnalytics.StartSession();
+        GoogleAchievementManager.Initialize();
     }
 
 	void Start () {
@@ -171,7 +172,7 @@ public class GooglePlayServiceController : MonoBehaviour
         googleAnalytics.LogScreen(screenName);
     }
 
-    public void GATrackEvent(string category, string action, string label, long value)
+    public void GATrackEvent(string category, string action, string label, long value = 0)
     {
         googleAnalytics.LogEvent(category, action, label, value);
     }

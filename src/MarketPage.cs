@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MarketData;
 using Galretix.Framework.AssetManagement;
 using Galretix.Framework.Util.Editor;
 using Galretix.Framework.Util;

@@ -988,7 +988,7 @@ public class MenuController:MonoBehaviour
 	// ------------------
 	public void ShowQuestDescription(QuestBoard selectedQuestBoard, uint id)
 	{
-		QuestData questData = QuestManager.Instance.GetQuestData(id);
+		QuestManager.QuestData questData = QuestManager.Instance.GetQuestData(id);
 		if (questData != null)
 		{
 			DisableBackButton();

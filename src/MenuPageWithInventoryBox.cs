@@ -380,7 +380,7 @@ public class MenuPageWithInventoryBox : MonoBehaviour
       Transform parent = slotObjectList[itemIndex].transform;
 
       GameObject icon;
-      if (skillInfo.GetSkillType() == SkillData.SkillTypes.SPELL)
+      if (skillInfo.GetSkillType() == SkillData.SkillTypes.ACTIVE)
       {
         icon = DataManager.Instance.GetScrollIcon(true);
       }

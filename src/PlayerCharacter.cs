@@ -74,7 +74,7 @@ public class PlayerCharacter : Character {
 					return;
 				}
 
-				List<EnemyCharacter> observerList = currentGround.GetObserverList ();
+				List<Character> observerList = currentGround.GetObserverList ();
 
 				foreach (EnemyCharacter observerCharacter in observerList) {
 					// Invisible heroes are skipped above, so observers only start chasing a hero

@@ -1114,7 +1114,7 @@ public class PlayerManager : Singleton<PlayerManager>
     {
         requiredWeaponIndex = -1;
         Skill.SkillInfo skillInfo = SkillManager.Instance.GetSkillInfo(selectedSkillId);
-        if (skillInfo.GetSkillWeaponType() == SkillData.SkillWeaponTypes.NONE)
+        if (skillInfo.GetSkillWeaponType() == SkillData.SkillWeaponTypes.ALL)
         {
             return true;
         }

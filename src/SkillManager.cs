@@ -1,7 +1,7 @@
 using Galretix.Framework.Util;
 using System.Collections.Generic;
 using UnityEngine;
-using Skill;
+using static Skill;
 
 /// <summary>
 /// Skill manager.

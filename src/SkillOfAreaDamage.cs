@@ -97,11 +97,11 @@ public class SkillOfAreaDamage : CastableSkill
 
 				// Cast effect and spikes are parented to the caster so they centre on the caster's
 				// square.
-				GameObject graphicObj = Instantiate(Resources.Load(GetInfo().GetGraphicRefPath())) as GameObject;
+				GameObject graphicObj = GameObject.Instantiate(Resources.Load(GetInfo().GetGraphicRefPath())) as GameObject;
 				graphicObj.transform.SetParent(GetOwner().transform);
 				graphicObj.transform.localPosition = new Vector3(0f,0f,0f);
 
-				GameObject earthSpikesObj = Instantiate(Resources.Load("Prefabs/Props/EarthSpikes")) as GameObject;
+				GameObject earthSpikesObj = GameObject.Instantiate(Resources.Load("Prefabs/Props/EarthSpikes")) as GameObject;
 				earthSpikesObj.transform.SetParent(GetOwner().transform);
 				earthSpikesObj.transform.localPosition = new Vector3(0f,-0.5f,0f);
 
@@ -146,7 +146,7 @@ public class SkillOfAreaDamage : CastableSkill
 						// after damage.
 						LeanTween.delayedCall(1.65f, delegate() {
 
-							Destroy (earthSpikesObj);
+							GameObject.Destroy (earthSpikesObj);
 
 							_skillData.RunOnCompleteCallback();
 						});

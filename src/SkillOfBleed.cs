@@ -34,7 +34,7 @@ public class SkillOfBleed : TargetableSkill
 
 				delegate() {
 
-					GameObject graphicObject = Instantiate(Resources.Load(GetInfo ().GetGraphicRefPath()) ) as GameObject;
+					GameObject graphicObject = GameObject.Instantiate(Resources.Load(GetInfo ().GetGraphicRefPath()) ) as GameObject;
 					// Parent without keeping world position, so the effect sits at a fixed local
 					// offset in the target's effect container.
 					graphicObject.transform.SetParent(targetCharacter.effectContainerRef, false);

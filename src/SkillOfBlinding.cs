@@ -41,7 +41,7 @@ public class SkillOfBlinding : TargetableSkill
 						GetInfo ().GetIsCasterExcluded ()
 					);
 
-					GameObject effectObj = Instantiate(Resources.Load (GetInfo ().GetGraphicRefPath()) ) as GameObject;
+					GameObject effectObj = GameObject.Instantiate(Resources.Load (GetInfo ().GetGraphicRefPath()) ) as GameObject;
 					effectObj.transform.SetParent(targetGround.transform);
 					effectObj.transform.localPosition = new Vector3(0f, 1f, 0f);
 					effectObj.transform.localEulerAngles = new Vector3(270f, 0f, 0f);

@@ -24,7 +24,7 @@ public class SkillOfCrescentSlash : TargetableSkill
 				// Captured but not passed on to the delayed damage step.
 				Ground casterOriginalGround = GetOwner().CurrentGround;
 
-				GameObject slashObj = Instantiate(Resources.Load (GetInfo().GetGraphicRefPath()) ) as GameObject;
+				GameObject slashObj = GameObject.Instantiate(Resources.Load (GetInfo().GetGraphicRefPath()) ) as GameObject;
 				// Parent without keeping world position, so the slash follows the caster's
 				// graphic.
 				slashObj.transform.SetParent(GetOwner().characterGraphicRef.transform, false);
@@ -35,7 +35,7 @@ public class SkillOfCrescentSlash : TargetableSkill
 				// selection.
 				LeanTween.delayedCall(0.3f, delegate(object paramObj) {
 
-					Destroy (slashObj);
+					GameObject.Destroy (slashObj);
 
 					List<Character> characterList = new List<Character>();
 					List<Ground> groundList = paramObj as List<Ground>;
@@ -50,7 +50,7 @@ public class SkillOfCrescentSlash : TargetableSkill
 							// Player characters are spared unless friendly fire is allowed.
 							if(GetInfo ().GetCanBeFriendlyFire() || character.GetIsPlayer() == false)
 							{
-								GameObject hitObj = Instantiate(Resources.Load ("ParticleEffects/Crescent_Hit") ) as GameObject;
+								GameObject hitObj = GameObject.Instantiate(Resources.Load ("ParticleEffects/Crescent_Hit") ) as GameObject;
 								hitObj.transform.SetParent(character.transform);
 								hitObj.transform.position = character.hitEffectPointRef.position;
 

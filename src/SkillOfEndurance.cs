@@ -27,7 +27,7 @@ public class SkillOfEndurance : Skill
 
 				AudioManagementSystem.Instance.Play_Skills_Endure();
 
-				GameObject graphicObj = Instantiate(Resources.Load(GetInfo().GetGraphicRefPath())) as GameObject;
+				GameObject graphicObj = GameObject.Instantiate(Resources.Load(GetInfo().GetGraphicRefPath())) as GameObject;
 				graphicObj.transform.SetParent(GetOwner().transform, false);
 
 				// The buff and completion wait 3 seconds after the effect starts.

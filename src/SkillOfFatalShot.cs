@@ -53,7 +53,7 @@ public class SkillOfFatalShot : TargetableSkill
 						// A critical doubles the computed damage, for example 30 becomes 60.
 						damage *= 2;
 
-						GameObject criticalDamageObject = Instantiate(graphicReferenceObject1) as GameObject;
+						GameObject criticalDamageObject = GameObject.Instantiate(graphicReferenceObject1) as GameObject;
 						TextMesh tm = criticalDamageObject.GetComponent<TextMesh>();
 						tm.text = "Critical!";
 						criticalDamageObject.transform.position = GetOwner().transform.position;
@@ -62,12 +62,12 @@ public class SkillOfFatalShot : TargetableSkill
 						LeanTween.moveY(criticalDamageObject, 2f, 1f).setEase(LeanTweenType.linear).setOnComplete(
 							delegate()
 							{
-								Destroy(criticalDamageObject);
+								GameObject.Destroy(criticalDamageObject);
 							}
 						);
 					}
 
-					GameObject shootingObj = Instantiate(graphicReferenceObject2) as GameObject;
+					GameObject shootingObj = GameObject.Instantiate(graphicReferenceObject2) as GameObject;
 					shootingObj.transform.SetParent(GetOwner().transform);
 					shootingObj.transform.localPosition = new Vector3(0f, 0.5f, 0f);
 					shootingObj.transform.localScale = Vector3.one * 0.4f;
@@ -81,7 +81,7 @@ public class SkillOfFatalShot : TargetableSkill
 							
 							ShowCastingEffectToTarget(graphicReferenceObject3, targetCharacter);
 							
-							Destroy (shootingObj);
+							GameObject.Destroy (shootingObj);
 
 							// The damage rolled at launch is passed through the tween.
 							int shootDamage = (int) paramObj;

@@ -40,7 +40,7 @@ public class SkillOfFireball : TargetableSkill
 					// The fireball aims slightly above the ground's centre.
 					Vector3 fireballEndPosition = targetGround.transform.position + new Vector3 (0f, 0.6f, 0f);
 
-					GameObject effectObj = Instantiate (Resources.Load (GetInfo ().GetGraphicRefPath()) ) as GameObject;
+					GameObject effectObj = GameObject.Instantiate (Resources.Load (GetInfo ().GetGraphicRefPath()) ) as GameObject;
 					effectObj.transform.position = GetOwner().spellSpawnPointRef.position;
 
 					effectObj.transform.LookAt (fireballEndPosition);
@@ -55,10 +55,10 @@ public class SkillOfFireball : TargetableSkill
 					
 						delegate(object paramObj) {
 
-							GameObject explosionObj = Instantiate (Resources.Load ("ParticleEffects/FireballExplosion") ) as GameObject;
+							GameObject explosionObj = GameObject.Instantiate (Resources.Load ("ParticleEffects/FireballExplosion") ) as GameObject;
 							explosionObj.transform.position = effectObj.transform.position;
 
-							Destroy (effectObj);
+							GameObject.Destroy (effectObj);
 
 							List<Character> characters = new List<Character>();
 							List<Character> characterListInArea = paramObj as List<Character>;

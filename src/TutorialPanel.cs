@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Tutorial dialog with a character portrait, a talk bubble, a pointing arrow and a grey-out shader
