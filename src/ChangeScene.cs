@@ -1,5 +1,4 @@
 using UnityEngine;
-using uniLark;
 
 public class ChangeScene : MonoBehaviour
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Galretix.Framework;
 using System;
-using Galretix.Framework.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
@@ -51,9 +49,9 @@ public class InventoryPage : MenuPageWithInventoryBox
     public GameObject gearsBoxRef;
 
     /// <summary>
-    /// Reference to the ScrollDrag component of the gearsBoxRef.
+    /// Reference to the MyDragHandler component of the gearsBoxRef.
     /// </summary>
-    public ScrollDrag gearsBoxScrollDrag;
+    public MyDragHandler gearsBoxScrollDrag;
 
     /// <summary>
     /// Reference to the Scrolls tab button.
@@ -211,7 +209,7 @@ public class InventoryPage : MenuPageWithInventoryBox
 
         // Starting to drag the gear box hides the item info, so it does not linger over moved
         // content.
-        gearsBoxScrollDrag.onBeginDraggedCallback = HideItemInfo;
+        gearsBoxScrollDrag.onBeingDragCallback = HideItemInfo;
         SelectGearsTab();
 
         // The warnings are shown only while PlayerManager reports unseen items or scrolls.

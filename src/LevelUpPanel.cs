@@ -1,5 +1,4 @@
 using UnityEngine;
-using renvator.framework;
 using UnityEngine.UI;
 using Galretix.Framework.Util;
 

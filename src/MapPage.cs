@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Galretix.Framework.UI;
 
 /// <summary>
 /// Scrolls the map with a parallax effect: each layer moves by its own factor from factorList.

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Galretix.Framework.AssetManagement;
-using Galretix.Framework.Util.Editor;
 using Galretix.Framework.Util;
-using Galretix.Framework.Control;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -140,10 +140,10 @@ public class MenuController:MonoBehaviour
 		// The alpha set in the editor is stored as the target for ShowCloseInstruction before the
 		// overlay is hidden.
 		bottomDarkLayerAlpha = bottomDarkLayerImageRef.color.a;
-		bottomDarkLayerImageRef.ApplyImageColorWithAlpha(0.0f);
-		closeInstructionRectRef.GetComponent<Text>().ApplyTextColorWithAlpha(0.0f);
-		closeInstructionArrowRectRef1.GetComponent<Image>().ApplyImageColorWithAlpha(0.0f);
-		closeInstructionArrowRectRef2.GetComponent<Image>().ApplyImageColorWithAlpha(0.0f);
+		MyColor.ApplyImageColorWithAlpha(bottomDarkLayerImageRef, 0.0f);
+		MyColor.ApplyTextColorWithAlpha(closeInstructionRectRef.GetComponent<Text>(), 0.0f);
+		MyColor.ApplyImageColorWithAlpha(closeInstructionArrowRectRef1.GetComponent<Image>(), 0.0f);
+		MyColor.ApplyImageColorWithAlpha(closeInstructionArrowRectRef2.GetComponent<Image>(), 0.0f);
         // The value is half the screen height above the reference marker, in screen pixels.
         swipeUpMaxPosY = swipeUpMaxPosYRef.position.y + Screen.height * 0.5f;
 		// 50 canvas units scaled to screen space; for example, a canvas scale of 2 gives 100.
@@ -948,7 +948,7 @@ public class MenuController:MonoBehaviour
 		// The alpha is forced every time it is shown, so it does not depend on the color set in
 		// the editor.
 		darkLayerRef.SetActive(true);
-		darkLayerRef.GetComponent<Image>().ApplyImageColorWithAlpha(0.6863f);
+		MyColor.ApplyImageColorWithAlpha(darkLayerRef.GetComponent<Image>(), 0.6863f);
 	}
 
 	public void HideDarkLayer()

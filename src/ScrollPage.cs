@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Galretix.Framework.Util;
-using Galretix.Framework.Service;
 
 public class ScrollPage : MonoBehaviour {
 

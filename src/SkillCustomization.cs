@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Galretix.Framework.Service;
 using Galretix.Framework.Util;
 
 public class SkillCustomization : MonoBehaviour {

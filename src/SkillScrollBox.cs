@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Galretix.Framework.UI;
 using System;
 using Galretix.Framework.Util;
 
@@ -15,7 +14,7 @@ public class SkillScrollBox : MenuPageWithInventoryBox
 {    
     public RectTransform itemContainerRef;    
     public RectTransform scrollableAreaRef;
-    public ScrollDrag scrollsBoxScrollDrag;
+    public MyDragHandler scrollsBoxScrollDrag;
 
     private InventoryPage inventoryPageRef;
     ItemInfoBox skillInfoBoxComponent;
@@ -73,7 +72,7 @@ public class SkillScrollBox : MenuPageWithInventoryBox
         
         // this is to lock all the items when we are dragging the scrollbox. Otherwise TweenColor will
         // take over and won't restore back to normal (I'm not sure why)        
-        scrollsBoxScrollDrag.onBeginDraggedCallback = HideItemInfo;
+        scrollsBoxScrollDrag.onBeingDragCallback = HideItemInfo;
     }
 
     /// <summary>
