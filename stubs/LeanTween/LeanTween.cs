@@ -46,9 +46,23 @@ public class LTDescr
 
 public static class LeanTween
 {
-    static List<LTDescr> tweens = new List<LTDescr>();
     static LeanTweenRunner runner;
     static int lastId;
+
+    // The tweens live on the hidden runner object, made by the first call: when the engine resets, they go with it.
+    static List<LTDescr> tweens
+    {
+        get
+        {
+            if (runner == null)
+            {
+                GameObject go = new GameObject("~LeanTween");
+                UnityEngine.Object.DontDestroyOnLoad(go);
+                runner = go.AddComponent<LeanTweenRunner>();
+            }
+            return runner.tweens;
+        }
+    }
 
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
     {
@@ -213,12 +227,6 @@ public static class LeanTween
 
     static LTDescr push(GameObject target, float time, Func<Func<float, Vector3>> start)
     {
-        if (runner == null)
-        {
-            GameObject go = new GameObject("~LeanTween");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            runner = go.AddComponent<LeanTweenRunner>();
-        }
         LTDescr d = new LTDescr { target = target, time = time, start = start, uniqueId = ++lastId };
         tweens.Add(d);
         return d;
@@ -298,15 +306,6 @@ public static class LeanTween
         }
     }
 
-    internal static void Drop(LeanTweenRunner dropped)
-    {
-        if (ReferenceEquals(runner, dropped))
-        {
-            runner = null;
-            cancelAll();
-        }
-    }
-
     static float lerp(float from, float to, float r)
     {
         return from + (to - from) * r;
@@ -340,16 +339,12 @@ public static class LeanTween
     }
 }
 
-// The hidden object whose frames drive the tweens; when it goes (the engine resets), pending tweens go with it.
 internal class LeanTweenRunner : MonoBehaviour
 {
+    internal List<LTDescr> tweens = new List<LTDescr>();
+
     void Update()
     {
         LeanTween.Update();
-    }
-
-    void OnDestroy()
-    {
-        LeanTween.Drop(this);
     }
 }

@@ -37,40 +37,41 @@ namespace Prime31
     {
         public static void init(string publicKey)
         {
-            GoogleIABManager.Init();
+            GoogleIABManager.Store.Init();
         }
 
         public static void queryInventory(string[] skus)
         {
-            GoogleIABManager.QueryInventory(skus);
+            GoogleIABManager.Store.QueryInventory(skus);
         }
 
         public static void purchaseProduct(string sku)
         {
-            GoogleIABManager.Purchase(sku);
+            GoogleIABManager.Store.Purchase(sku);
         }
 
         public static void consumeProduct(string sku)
         {
-            GoogleIABManager.Consume(sku);
+            GoogleIABManager.Store.Consume(sku);
         }
 
         // For tests only: makes the store take payment for sku (paid), or forget it was ever bought (not paid).
         public static void SetPaidForTest(string sku, bool paid)
         {
+            GoogleIABManager store = GoogleIABManager.Store;
             if (paid)
             {
-                GoogleIABManager.paid.Add(sku);
+                store.paid.Add(sku);
             }
             else
             {
-                GoogleIABManager.paid.Remove(sku);
-                GoogleIABManager.owned.Remove(sku);
+                store.paid.Remove(sku);
+                store.owned.Remove(sku);
             }
         }
     }
 
-    // Raises the store's answers from its own object's Update, as the plug-in does when the store calls back.
+    // The store, on a hidden object made on demand (so it starts afresh with each run): raises its answers from its Update.
     public class GoogleIABManager : MonoBehaviour
     {
 #pragma warning disable 0067
@@ -84,17 +85,31 @@ namespace Prime31
         public static event Action<string> consumePurchaseFailedEvent;
 #pragma warning restore 0067
 
-        internal static HashSet<string> paid = new HashSet<string>();
-        internal static HashSet<string> owned = new HashSet<string>();
         static GoogleIABManager instance;
+        internal HashSet<string> paid = new HashSet<string>();
+        internal HashSet<string> owned = new HashSet<string>();
         List<Action> answers = new List<Action>();
 
-        internal static void Init()
+        internal static GoogleIABManager Store
         {
-            Later(() => billingSupportedEvent?.Invoke());
+            get
+            {
+                if (instance == null)
+                {
+                    GameObject go = new GameObject("GoogleIABManager");
+                    DontDestroyOnLoad(go);
+                    instance = go.AddComponent<GoogleIABManager>();
+                }
+                return instance;
+            }
         }
 
-        internal static void QueryInventory(string[] skus)
+        internal void Init()
+        {
+            answers.Add(() => billingSupportedEvent?.Invoke());
+        }
+
+        internal void QueryInventory(string[] skus)
         {
             List<GooglePurchase> purchases = new List<GooglePurchase>();
             foreach (string sku in owned)
@@ -106,47 +121,36 @@ namespace Prime31
             {
                 skuInfos.Add(new GoogleSkuInfo(sku));
             }
-            Later(() => queryInventorySucceededEvent?.Invoke(purchases, skuInfos));
+            answers.Add(() => queryInventorySucceededEvent?.Invoke(purchases, skuInfos));
         }
 
-        internal static void Purchase(string sku)
+        internal void Purchase(string sku)
         {
             if (owned.Contains(sku))
             {
-                Later(() => purchaseFailedEvent?.Invoke("Item Already Owned", 7));
+                answers.Add(() => purchaseFailedEvent?.Invoke("Item Already Owned", 7));
             }
             else if (paid.Contains(sku))
             {
                 owned.Add(sku);
-                Later(() => purchaseSucceededEvent?.Invoke(new GooglePurchase(sku)));
+                answers.Add(() => purchaseSucceededEvent?.Invoke(new GooglePurchase(sku)));
             }
             else
             {
-                Later(() => purchaseFailedEvent?.Invoke("User canceled", 1));
+                answers.Add(() => purchaseFailedEvent?.Invoke("User canceled", 1));
             }
         }
 
-        internal static void Consume(string sku)
+        internal void Consume(string sku)
         {
             if (owned.Remove(sku))
             {
-                Later(() => consumePurchaseSucceededEvent?.Invoke(new GooglePurchase(sku)));
+                answers.Add(() => consumePurchaseSucceededEvent?.Invoke(new GooglePurchase(sku)));
             }
             else
             {
-                Later(() => consumePurchaseFailedEvent?.Invoke("Item not owned"));
+                answers.Add(() => consumePurchaseFailedEvent?.Invoke("Item not owned"));
             }
-        }
-
-        static void Later(Action answer)
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("GoogleIABManager");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<GoogleIABManager>();
-            }
-            instance.answers.Add(answer);
         }
 
         void Update()
@@ -156,14 +160,6 @@ namespace Prime31
             foreach (Action answer in now)
             {
                 answer();
-            }
-        }
-
-        void OnDestroy()
-        {
-            if (ReferenceEquals(instance, this))
-            {
-                instance = null;
             }
         }
     }
