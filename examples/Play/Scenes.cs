@@ -48,15 +48,17 @@ public static class Scenes
             skip.sceneList.Add("Start Scene");
             for (int i = 1; i <= 11; i++) skip.sceneList.Add("Story " + i);
             skip.sceneList.Add("Credits");
-            skip.animator = Child<Animator>(skip, "animator");
+            Player.Fill(skip);
             Player.AnimationEnd(skip.animator, "SkipScene", skip.gameObject, "OnStoryComplete");
         });
         Loading("LoadingToCharacterSelection", "CharacterSelection");
         Player.RegisterScene("CharacterSelection", () =>
         {
             CharacterSelection selection = Root("CharacterSelection").AddComponent<CharacterSelection>();
-            selection.titleAnimatorRef = Child<Animator>(selection, "titleAnimatorRef");
-            selection.characterDescriptionRef = Child<Animator>(selection, "characterDescriptionRef");
+            Player.Fill(selection);
+            selection.maleCharacterButtonRef.interactable = selection.femaleCharacterButtonRef.interactable = false;
+            selection.selectButtonRef.interactable = false;
+            selection.flameRef.SetActive(false);
             Player.AnimationEnd(selection.titleAnimatorRef, "PlayAnimation", selection.gameObject, "StartShowingCharacters");
             Player.AnimationEnd(selection.characterDescriptionRef, "Show", selection.gameObject, "OnAnimationComplete");
             Player.AnimationEnd(selection.characterDescriptionRef, "Hide", selection.gameObject, "OnAnimationComplete");
@@ -67,6 +69,8 @@ public static class Scenes
             MenuController menu = Root("MenuController").AddComponent<MenuController>();
             StartingPage startingPage = Root("StartingPage").AddComponent<StartingPage>();
             startingPage.menuControllerRef = menu;
+            Player.Fill(startingPage);
+            startingPage.buttonRef.interactable = false;
             menu.iapStoreHandlerRef = Root("IAPStoreHandler").AddComponent<IAPStoreHandler>();
             Root("EventSystem").AddComponent<EventSystem>();
         });

@@ -101,6 +101,14 @@ namespace UnityEngine
             return go;
         }
 
+        // Wires a placeholder script's null object fields now (LoadScene does it after the build for the rest).
+        public static void Fill(Component component)
+        {
+            bool defer = deferFill;
+            deferFill = false;
+            try { Serial.Fill(component); } finally { deferFill = defer; }
+        }
+
         // The clip event of an animator state: when the state's clip ends, target gets SendMessage(message).
         public static void AnimationEnd(Animator animator, string state, GameObject target, string message) => animator.ends[state] = (target, message);
 
