@@ -24,7 +24,7 @@ namespace UnityEngine
         static readonly List<(Object o, double at)> doomed = new List<(Object, double)>();
         static string pendingScene;
         static readonly List<Component> unfilled = new List<Component>();
-        static bool inFrame, building, deferFill;
+        static bool inFrame, loading, building, deferFill;
         static int tick;
         internal static int frame;
         internal static double time, unscaledTime;
@@ -46,7 +46,7 @@ namespace UnityEngine
                 go.components.ForEach(c => c.destroyed = true);
             }
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); ticking.Clear(); doomed.Clear(); Exceptions.Clear();
-            pendingScene = null; inFrame = building = HasQuit = false; Scene = null;
+            pendingScene = null; inFrame = loading = building = HasQuit = false; Scene = null;
             frame = tick = 0; time = unscaledTime = 0; delta = unscaledDelta = 0;
             Time.timeScale = 1;
             Input.Clear();
@@ -65,19 +65,23 @@ namespace UnityEngine
         public static void LoadScene(string name)
         {
             if (!scenes.TryGetValue(name, out Action build)) { Debug.LogError("Scene '" + name + "' couldn't be loaded because it is not in the scene table."); return; }
-            if (inFrame) { pendingScene = name; return; }
-            foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.kept) Kill(go);
-            Scene = name;
-            int first = objects.Count;
-            building = deferFill = true;
+            if (inFrame || loading) { pendingScene = name; return; }
+            loading = true;
             try
             {
+                foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.kept) Kill(go);
+                Purge();
+                Scene = name;
+                int first = objects.Count;
+                building = deferFill = true;
                 build();
                 deferFill = false;
                 foreach (Component c in unfilled.ToArray()) if (!c.destroyed) Serial.Fill(c);
+                building = false;
+                foreach (GameObject go in objects.Skip(first).ToArray()) if (go.transform.parent == null) Refresh(go);
             }
-            finally { building = deferFill = false; unfilled.Clear(); }
-            foreach (GameObject go in objects.Skip(first).ToArray()) if (go.transform.parent == null) Refresh(go);
+            finally { loading = building = deferFill = false; unfilled.Clear(); }
+            if (pendingScene != null && !inFrame) { string next = pendingScene; pendingScene = null; LoadScene(next); }
         }
 
         // Runs frames of a fixed 1/30 s each.
@@ -147,8 +151,9 @@ namespace UnityEngine
             List<(Object o, double at)> due = doomed.FindAll(d => d.at <= time + Eps);
             doomed.RemoveAll(d => d.at <= time + Eps);
             foreach ((Object o, double at) d in due) Kill(d.o);
+            Purge();
             inFrame = false;
-            if (pendingScene != null) { string s = pendingScene; pendingScene = null; LoadScene(s); }
+            if (pendingScene != null) { string next = pendingScene; pendingScene = null; LoadScene(next); }
         }
 
         static void Each(string message)
@@ -265,7 +270,12 @@ namespace UnityEngine
             foreach (Transform ch in go.transform.children.ToArray()) KillTree(ch.go);
             go.components.ForEach(c => c.destroyed = true);
             go.destroyed = true;
-            objects.Remove(go);
+        }
+
+        static void Purge()
+        {
+            objects.RemoveAll(g => g.destroyed);
+            behaviours.RemoveAll(b => b.destroyed);
         }
 
         static void KillScript(Component c, bool wasLive)
@@ -273,7 +283,6 @@ namespace UnityEngine
             if (!(c is MonoBehaviour b)) return;
             if (wasLive && b.enabled && b.awoken) Invoke(b, "OnDisable");
             if (b.awoken) Invoke(b, "OnDestroy");
-            behaviours.Remove(b);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator e, string name)
