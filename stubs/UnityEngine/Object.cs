@@ -48,7 +48,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool active = true, live, kept, asset, placeholder;
+        internal bool active = true, live, kept, asset, placeholder, declared;
         public string tag { get; set; } = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -82,7 +82,8 @@ namespace UnityEngine
         internal Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return Player.Add(this, type);
+            // An object whose prefab JSON lists its components carries no other scripts of the game.
+            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !(declared && !Player.IsEngine(type))) return Player.Add(this, type);
             return null;
         }
 
@@ -239,7 +240,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder };
+            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder, declared = src.declared };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.Attach(parent);
