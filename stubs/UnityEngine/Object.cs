@@ -257,7 +257,7 @@ namespace UnityEngine
 
         // The wiring a prefab would carry: null serialized object fields of a script on a placeholder get placeholder
         // children named after the field; other null serialized fields are made empty as serialization would.
-        internal static void Fill(Component c)
+        internal static void Fill(Component c, List<string> unset = null)
         {
             Type type = c.GetType();
             if (Player.IsEngine(type) || !filling.Add(type)) return;
@@ -265,7 +265,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in Fields(type))
                 {
-                    if (Player.IsEngine(f.DeclaringType) || f.GetValue(c) != null) continue;
+                    if (Player.IsEngine(f.DeclaringType) || f.GetValue(c) != null || unset?.Contains(f.Name) == true) continue;
                     Type ft = f.FieldType;
                     if (ft == typeof(GameObject)) f.SetValue(c, c.transform.Find(f.Name).go);
                     else if (typeof(Component).IsAssignableFrom(ft)) { if (!filling.Contains(ft)) f.SetValue(c, c.transform.Find(f.Name).go.GetComponent(ft)); }
