@@ -19,9 +19,11 @@ public static class Town
         return InTown();
     }
 
-    // The game quit (prefs saved) and started again on the same prefs file, at the title screen.
+    // The game quit (prefs saved) and started again on the same prefs file, at the title screen; the run before it
+    // must not have thrown (the restart clears Player.Exceptions).
     public static void Restart()
     {
+        Xunit.Assert.Empty(Player.Exceptions);
         Application.Quit();
         Player.Reset();
         UnityEngine.Random.seed = 1;
