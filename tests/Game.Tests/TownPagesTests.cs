@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -30,14 +31,18 @@ public class TownPagesTests
         Assert.Null(menu.GetCurrentPage());
         SettingPage settings = Open<SettingPage>(menu, menu.CheckPage);
         settings.OnBGM(false);
+        settings.OnSFX(false);
+        settings.OnVFX(false);
         Assert.True(Channel(AudioChannel.BGM).mute);
-        Assert.Equal("False", PlayerPrefs.GetString("BGMSetting"));
+        Assert.Equal(new[] { "False", "False", "False" }, new[] { "BGMSetting", "SFXSetting", "VFXSetting" }.Select(PlayerPrefs.GetString));
         settings.ClosePage();
         Boot.StepUntil(() => !menu.GetIsLoading());
         Assert.Null(menu.GetCurrentPage());
 
         menu = Town.Continue();
         Assert.True(Channel(AudioChannel.BGM).mute);
+        Assert.True(Channel(AudioChannel.UI_1).mute);
+        Assert.False(PlayerManager.Instance.GetVFXSetting());
         Open<SettingPage>(menu, menu.CheckPage);
         menu.ClickToDeleteProgress();
         Assert.True(Boot.StepUntil(() => Player.Scene == "StartingScene", 30));
