@@ -49,6 +49,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true, live, kept, asset, placeholder;
+        // Scripts a prefab JSON gives as null: the object doesn't carry them, so GetComponent doesn't add them.
+        internal HashSet<Type> absent;
         public string tag { get; set; } = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -82,7 +84,7 @@ namespace UnityEngine
         internal Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) return Player.Add(this, type);
+            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && absent?.Contains(type) != true) return Player.Add(this, type);
             return null;
         }
 
@@ -239,7 +241,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder };
+            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder, absent = src.absent };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.Attach(parent);
