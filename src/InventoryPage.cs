@@ -400,7 +400,7 @@ public class InventoryPage : MenuPageWithInventoryBox
     {
         int slotIndex = 0;
         List<uint> equippedItemIdList = PlayerManager.Instance.GetPlayerEquipmentIdList(characterId);
-        foreach (uint equippableItemId in equippedItemIdList)
+        foreach (uint equippableItemId in equippedItemIdList.ToArray())
         {
             // Equipped ids map to slotRefList by position, so the id list must not be longer than
             // slotRefList or the index goes out of range.

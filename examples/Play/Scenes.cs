@@ -67,6 +67,7 @@ public static class Scenes
         Player.RegisterScene("MainMenu", () =>
         {
             MenuController menu = Root("MenuController").AddComponent<MenuController>();
+            menu.canvasRef = menu.gameObject.AddComponent<Canvas>();
             StartingPage startingPage = Root("StartingPage").AddComponent<StartingPage>();
             startingPage.menuControllerRef = menu;
             Player.Fill(startingPage);
