@@ -48,7 +48,9 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
-        internal bool active = true, live, kept, asset, placeholder, declared;
+        internal bool active = true, live, kept, asset, placeholder;
+        // Scripts a prefab JSON gives as null: the object doesn't carry them, so GetComponent doesn't add them.
+        internal HashSet<Type> absent;
         public string tag { get; set; } = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -82,8 +84,7 @@ namespace UnityEngine
         internal Component GetComponent(Type type)
         {
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
-            // An object whose prefab JSON lists its components carries no other scripts of the game.
-            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !(declared && !Player.IsEngine(type))) return Player.Add(this, type);
+            if (placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && absent?.Contains(type) != true) return Player.Add(this, type);
             return null;
         }
 
@@ -240,7 +241,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder, declared = src.declared };
+            GameObject go = new GameObject(src.m_Name, src.transform is RectTransform, false) { active = src.active, tag = src.tag, placeholder = src.placeholder, absent = src.absent };
             map[src] = go;
             map[src.transform] = go.transform;
             go.transform.Attach(parent);
