@@ -24,8 +24,7 @@ public class TownPagesTests
     [Fact]
     public void PagesOpenAndCloseMusicOffIsKeptAfterRestartDeleteProgressGoesToTitle()
     {
-        Town.NewGame(2);
-        MenuController menu = Town.Continue();
+        MenuController menu = Ui.Town2();
         Assert.NotNull(Open<InventoryPage>(menu, menu.GoToArmoryPage));
         Close(menu);
         Assert.Null(menu.GetCurrentPage());
@@ -55,8 +54,7 @@ public class TownPagesTests
     [Fact]
     public void EveryPageButtonOpensItsPageAndItClosesAgain()
     {
-        Town.NewGame(2);
-        MenuController menu = Town.Continue();
+        MenuController menu = Ui.Town2();
         void Check<T>(Action button) where T : Component
         {
             Assert.NotNull(Open<T>(menu, button));
@@ -73,9 +71,7 @@ public class TownPagesTests
 
         menu.GoToMapSelectionPage();
         Player.Step();
-        MessageEvent warning = UnityEngine.Object.FindObjectOfType<MessageEvent>();
-        Assert.Equal("Warning", warning.TitleField.text);
-        warning.YesButton.onClick.Invoke();
+        Assert.StartsWith("Entering the Dungeon without any weapon and skill", Ui.Answer());
         Player.Step(30);
         MapSelection map = UnityEngine.Object.FindObjectOfType<MapSelection>();
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<WorldMap>());
@@ -102,15 +98,13 @@ public class TownPagesTests
 
         Player.PressKey(KeyCode.Escape);
         Player.Step(2);
-        MessageEvent box = UnityEngine.Object.FindObjectOfType<MessageEvent>();
-        Assert.Equal("Quit Game", box.TitleField.text);
-        box.NoButton.onClick.Invoke();
-        Player.Step(2);
+        Assert.Equal("Are you sure you want to quit this game?", Ui.Answer(false));
+        Player.Step();
         Assert.False(MessageBox.HasMessageBox());
         Assert.False(Player.HasQuit);
         Player.PressKey(KeyCode.Escape);
         Player.Step(2);
-        UnityEngine.Object.FindObjectOfType<MessageEvent>().YesButton.onClick.Invoke();
+        Ui.Answer();
         Assert.True(Player.HasQuit);
         Assert.Empty(Player.Exceptions);
     }
@@ -118,8 +112,7 @@ public class TownPagesTests
     [Fact]
     public void WarningBubblesFollowTheSave()
     {
-        Town.NewGame(2);
-        MenuController menu = Town.Continue();
+        MenuController menu = Ui.Town2();
         PlayerManager player = PlayerManager.Instance;
         Assert.True(player.HasGainedItemId());
         Assert.True(menu.warningForArmoryRef.activeSelf);
@@ -145,8 +138,7 @@ public class TownPagesTests
     [Fact]
     public void StoryReplayFromSettingsPlaysTownMusicMutedAndReturnsToSettings()
     {
-        Town.NewGame(2);
-        MenuController menu = Town.Continue();
+        MenuController menu = Ui.Town2();
         SettingPage settings = Open<SettingPage>(menu, menu.CheckPage);
         Assert.Equal(AudioName.C1_SELECT, Channel(AudioChannel.UI_1).clip.name);
         Assert.Equal(AudioName.C4_CHAIN_DOWN, Channel(AudioChannel.UI_2).clip.name);
