@@ -89,9 +89,17 @@ namespace UnityEngine
         public float length => 0;
     }
 
+    // Read from an asset JSON: the behaviours told of every state entered, and the transitions between states.
     public class RuntimeAnimatorController : Object
     {
+        internal StateMachineBehaviour[] behaviours = new StateMachineBehaviour[0];
+        internal Transition[] transitions = new Transition[0];
         public AnimationClip[] animationClips => new AnimationClip[0];
+
+        // From a state to another when the trigger is set, or with no trigger when the state's clip ends.
+        [Serializable] internal class Transition { public string from, to, trigger; }
+
+        internal string Next(string state, string trigger) => Array.Find(transitions, t => t.from == state && t.trigger == trigger)?.to;
     }
 
     public struct AnimatorStateInfo
@@ -104,35 +112,51 @@ namespace UnityEngine
         public float speed => 1;
     }
 
-    // Keeps parameters and the state last asked for; every clip is blank, so a state's clip ends on the next frame.
+    // Keeps parameters and the state last asked for; every clip is blank, so a state's clip ends on the next frame. With a
+    // controller, its behaviours hear of each state entered and its transitions lead on from triggers and ended clips.
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] internal readonly Dictionary<string, (GameObject target, string message)> ends = new Dictionary<string, (GameObject, string)>();
         [NonSerialized] string state = "";
         [NonSerialized] int entered;
-        [NonSerialized] readonly RuntimeAnimatorController controller = new RuntimeAnimatorController();
+        [NonSerialized] bool told = true;
+        RuntimeAnimatorController controller = new RuntimeAnimatorController();
 
-        public RuntimeAnimatorController runtimeAnimatorController => controller;
+        public RuntimeAnimatorController runtimeAnimatorController { get => controller; set => controller = value; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { state = state, time = Player.frame > entered ? 1 : 0 };
         public void Play(string stateName) => Enter(stateName);
         public void Play(string stateName, int layer, float normalizedTime) => Enter(stateName);
         public void CrossFade(string stateName, float transitionDuration) => Enter(stateName);
-        public void SetTrigger(string name) { parameters[name] = true; Enter(name); }
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            if (controller.transitions.Length == 0) Enter(name);
+            else if (controller.Next(state, name) is string to) Enter(to);
+        }
         public void SetBool(string name, bool value) { parameters[name] = value; if (value) Enter(name); }
 
         void Enter(string name)
         {
             state = name;
             entered = Player.frame;
-            if (ends.ContainsKey(name) && !Player.ticking.Contains(this)) Player.ticking.Add(this);
+            told = controller.behaviours.Length == 0;
+            if ((ends.ContainsKey(name) || !told || controller.Next(name, null) != null) && !Player.ticking.Contains(this)) Player.ticking.Add(this);
         }
 
         internal void Tick()
         {
             if (destroyed) { Player.ticking.Remove(this); return; }
-            if (!gameObject.live || !enabled || Player.frame <= entered) return;
+            if (!gameObject.live || !enabled) return;
+            if (Player.frame > entered && controller.Next(state, null) is string next) Enter(next);
+            if (!told)
+            {
+                told = true;
+                foreach (StateMachineBehaviour b in controller.behaviours)
+                    try { b.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0); } catch (Exception ex) { Player.Report(ex); }
+            }
+            if (Player.frame <= entered) return;
             Player.ticking.Remove(this);
             if (ends.TryGetValue(state, out (GameObject target, string message) e) && e.target != null) e.target.SendMessage(e.message);
         }
