@@ -33,6 +33,55 @@ public static class QuestSteps
 public class QuestsTests
 {
     [Fact]
+    public void KillQuestClaimedAndCompletedAchievementWornAsTitle()
+    {
+        Town.NewGame(1);
+        MenuController menu = Town.Continue();
+        QuestBoard board = QuestSteps.OpenBoard(menu);
+        QuestBill bill = board.questBillList.First(b => b.GetSelectedQuestData().GetQuestMode() == QuestManager.QuestType.KILL_MELEE_MONSTER);
+        QuestManager.QuestData offered = bill.GetSelectedQuestData();
+        QuestSteps.Press(QuestSteps.Open(menu, bill));
+        board.ClickToClosePage();
+        Boot.StepUntil(() => !menu.GetIsLoading());
+
+        Achievement slayer = PlayerManager.Instance.GetAchievementList().First(a => a is AchievementOfKillingMonster);
+        for (int run = 0; run < 10 && !(PlayerManager.Instance.GetQuestData(offered.GetQuestID()).GetIsCompleted() && slayer.IsAchievementCompleted()); run++)
+        {
+            Random.seed = 5 + run;
+            Battle.Enter(menu);
+            for (int turn = 0; turn < 40 && Battle.PlayTurn(); turn++) { }
+            menu = Town.Continue();
+            slayer = PlayerManager.Instance.GetAchievementList().First(a => a is AchievementOfKillingMonster);
+        }
+        Assert.True(slayer.IsAchievementCompleted());
+        Assert.True(menu.warningForQuestRef.activeSelf);
+
+        board = QuestSteps.OpenBoard(menu);
+        bill = board.questBillList.First(b => b.GetSelectedQuestData().GetQuestID() == offered.GetQuestID());
+        Assert.True(bill.warningIndicatorRef.activeSelf);
+        QuestBill description = QuestSteps.Open(menu, bill);
+        Assert.Equal("Claim", QuestSteps.Label(description));
+        int gold = PlayerManager.Instance.GetGold(), experience = PlayerManager.Instance.GetCurrentCharacterStatus().GetCurrentExperience();
+        QuestSteps.Press(description);
+        Assert.Equal(gold + offered.GetGoldEarned(), PlayerManager.Instance.GetGold());
+        Assert.Equal(experience + offered.GetExperienceEarned(), PlayerManager.Instance.GetCurrentCharacterStatus().GetCurrentExperience());
+        Assert.Empty(PlayerManager.Instance.QuestList);
+
+        board.ClickToShowAchievementBoard();
+        Player.Step();
+        AchievementPanel panel = menu.questContainerRef.gameObject.GetComponentsInChildren<AchievementPanel>().Single(p => p.equipButtonRef.gameObject.activeSelf);
+        panel.ClickToEquipTitle();
+        string title = slayer.GetInfo().GetAchievementTitle();
+        Assert.Equal(title, menu.achievementTitleRef.text);
+        Assert.Empty(Player.Exceptions);
+
+        menu = Town.Continue();
+        Assert.Equal(gold + offered.GetGoldEarned(), PlayerManager.Instance.GetGold());
+        Assert.Equal(experience + offered.GetExperienceEarned(), PlayerManager.Instance.GetCurrentCharacterStatus().GetCurrentExperience());
+        Assert.Equal(title, menu.achievementTitleRef.text);
+    }
+
+    [Fact]
     public void UnfinishedQuestCannotBeClaimedAbortDropsItUnfinishedAchievementCannotBeWorn()
     {
         Town.NewGame();
