@@ -4,12 +4,7 @@ using Xunit;
 
 public class ArmoryTests
 {
-    static InventoryPage Open(MenuController menu)
-    {
-        menu.GoToArmoryPage();
-        Boot.StepUntil(() => !menu.GetIsLoading());
-        return Object.FindObjectOfType<InventoryPage>();
-    }
+    static InventoryPage Open(MenuController menu) => Ui.Open<InventoryPage>(menu, m => m.GoToArmoryPage());
 
     static EquitableItem Starter(int itemId) => (EquitableItem)PlayerManager.Instance.GetItemList().First(i => i.GetInfo().GetItemId() == itemId);
 

@@ -15,6 +15,14 @@ public static class Ui
         return Town.Continue();
     }
 
+    // A town page opened by go, once it has come down.
+    public static T Open<T>(MenuController menu, Action<MenuController> go) where T : UnityEngine.Object
+    {
+        go(menu);
+        Boot.StepUntil(() => !menu.GetIsLoading());
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
     // A press on an item: its SelectableItem's pointer-down.
     public static void Tap(GameObject item)
     {
