@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ArmoryTests
@@ -23,6 +24,9 @@ public class ArmoryTests
         EquitableItem sword = Starter(16), shield = Starter(10), cap = Starter(7);
         Ui.Drag(Cell(page, sword).GetItemDraggingObject(), page.slotRefList[2]);
         Ui.Drag(Cell(page, shield).GetItemDraggingObject(), page.slotRefList[3]);
+        int damage = player.GetCurrentCharacterStatus().GetCurrentCharacterStats().GetAttackDamage();
+        damage += sword.GetEquitableItemStats().GetAttackDamage() + shield.GetEquitableItemStats().GetAttackDamage();
+        Assert.Equal(damage.ToString(), page.statueMenu.transform.Find("DamageValue").GetComponent<Text>().text);
         int gold = player.GetGold();
         Ui.Tap(Cell(page, cap).GetItemDraggingObject());
         Ui.Press(page.GetItemInfoBoxComponent().sellButton);
@@ -96,7 +100,7 @@ public class ArmoryTests
         InventoryPage page = Open(Ui.Town2());
         PlayerManager player = PlayerManager.Instance;
         int set = player.GetStorageSet(), price = GameDataManager.Instance.GetSelectedGameInfo().GetUnlockingSlotPrice(set);
-        UnityEngine.UI.Button unlock() => page.availableScrollListRef.gameObject.GetComponentsInChildren<UnityEngine.UI.Button>().Single(b => b.name.StartsWith("UnlockingSlotButton"));
+        Button unlock() => page.availableScrollListRef.gameObject.GetComponentsInChildren<Button>().Single(b => b.name.StartsWith("UnlockingSlotButton"));
         player.SetGold(price - 1);
         Ui.Press(unlock());
         Assert.Contains("not have enough gold", Ui.Answer());
