@@ -37,8 +37,11 @@ public static class Scenes
             managers.AddComponent<TransactionManager>();
             managers.AddComponent<TutorialManager>();
             managers.AddComponent<AdvertisementManager>();
-            Player.Placeholder("CheatCodeManager", managers.transform).AddComponent<CheatCodeManager>().isCheatCodeEnabled =
-                Environment.GetEnvironmentVariable("GAME_CHEATS") == "1";
+            CheatCodeManager cheat = Player.Placeholder("CheatCodeManager", managers.transform).AddComponent<CheatCodeManager>();
+            cheat.isCheatCodeEnabled = Environment.GetEnvironmentVariable("GAME_CHEATS") == "1";
+            Player.Fill(cheat);
+            cheat.inputFieldBoxRef.SetActive(false);
+            cheat.messageRef.gameObject.SetActive(false);
             Root("ChangeScene").AddComponent<ChangeScene>().sceneName = "LoadingToStoryPage";
         });
         Loading("LoadingToStoryPage", "StoryPage");
