@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using GooglePlayGames;
+using UnityEngine;
+using Xunit;
+
+public class GooglePlayTests
+{
+    const uint GoldAchievementId = 2;
+
+    // The town's settings button, then frames until the page is down.
+    public static SettingPage OpenSettings(MenuController menu)
+    {
+        Boot.StepUntil(() => menu.GetCurrentPage() == null && !menu.GetIsLoading());
+        menu.CheckPage();
+        Boot.StepUntil(() => !menu.GetIsLoading());
+        return Object.FindObjectOfType<SettingPage>();
+    }
+
+    static string CollectGoldAchievement() =>
+        "money:" + AchievementManager.Instance.GetAchievementInfo(GoldAchievementId).GetAchievementTarget();
+
+    static Dictionary<string, double> Reported => PlayGamesPlatform.Instance.achievements;
+
+    [Fact]
+    public void SignInFromSettingsReportsAchievementsAndHeroChoiceIsLogged()
+    {
+        MenuController menu = CheatCodeTests.WithCheats(() => Town.NewGame(2));
+        Assert.Contains("LogEvent(Character, Character Selection, Scarlet, 1)", GooglePlayServiceController.Instance.googleAnalytics.hits);
+
+        SettingPage page = OpenSettings(menu);
+        Assert.Equal("Google\nSign-in", page.androidSignInTextRef.text);
+        page.ClickToToggleSigning();
+        Assert.True(GoogleAchievementManager.IsUserAuthenticated());
+        Assert.Equal("Google\nSign-out", page.androidSignInTextRef.text);
+        Assert.True(page.signInButtonRef.interactable);
+
+        CheatCodeTests.Enter(CollectGoldAchievement());
+        Assert.Equal(new Dictionary<string, double> { { "YOUR_ACHIEVEMENT_ID_GOLD", 100 } }, Reported);
+
+        page = OpenSettings(menu);
+        page.ClickToToggleSigning();
+        Assert.False(GoogleAchievementManager.IsUserAuthenticated());
+        Assert.Equal("Google\nSign-in", page.androidSignInTextRef.text);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void SignedOutNothingIsReportedUntilTheNextStartSignsIn()
+    {
+        CheatCodeTests.WithCheats(() => Town.NewGame());
+        string firstPlayed = PlayerPrefs.GetString("FirstTimeDateTime");
+        Assert.False(GoogleAchievementManager.IsUserAuthenticated());
+        CheatCodeTests.Enter(CollectGoldAchievement());
+        Assert.Empty(Reported);
+
+        Town.Continue();
+        Assert.True(GoogleAchievementManager.IsUserAuthenticated());
+        Assert.Equal(100, Reported["YOUR_ACHIEVEMENT_ID_GOLD"]);
+        Assert.Equal(firstPlayed, PlayerPrefs.GetString("FirstTimeDateTime"));
+        Assert.NotEqual("", PlayerPrefs.GetString("LastPlayedTime"));
+        Assert.Contains("StartSession()", GooglePlayServiceController.Instance.googleAnalytics.hits);
+    }
+}
