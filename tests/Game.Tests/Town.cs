@@ -7,6 +7,12 @@ public static class Town
     public static MenuController NewGame(uint heroId = 2)
     {
         Boot.Start();
+        return NewGameFromTitle(heroId);
+    }
+
+    // From the title screen in the same run: a frame, New Game (which wipes the save), intro, hero heroId, town.
+    public static MenuController NewGameFromTitle(uint heroId = 2)
+    {
         Player.Step();
         Object.FindObjectOfType<StartingScene>().ClickToNewGame();
         SkipIntro();
