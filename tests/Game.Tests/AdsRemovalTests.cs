@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Reflection;
 using Prime31;
 using UnityEngine;
@@ -13,11 +15,58 @@ public class AdsRemovalTests
     static Button AdsRemovalButton(SettingPage page) =>
         (Button)typeof(SettingPage).GetField("adsRemovalButtonRef", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
 
-    // Frames for the store's answer, then the title of the message box it left on screen.
+    // Frames for the store's answer, then the message box it left on screen answered Ok: its text.
     static string Answer()
     {
         Player.Step(5);
-        return Object.FindObjectOfType<MessageEvent>().TitleField.text;
+        return Ui.Answer();
+    }
+
+    // A stage won (the cheat "win" inside it, the artifact found tapped away), then the result page's button back to town: whether an ad was shown.
+    static bool AdShownAfterVictory(MenuController menu)
+    {
+        Boot.StepUntil(() => menu.GetCurrentPage() == null && !menu.GetIsLoading());
+        Battle.Enter(menu);
+        CheatCodeTests.Enter("win");
+        ResultPage page = null;
+        for (int i = 0; i < 600 && (page = UnityEngine.Object.FindObjectOfType<ResultPage>()) == null; i++)
+        {
+            Player.PressMouse(0);
+            Player.Step();
+        }
+        StringWriter log = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(log);
+        try { page.ClickToGoToTown(); } finally { Console.SetOut(console); }
+        Boot.StepUntil(() => Player.Scene == "MainMenu");
+        Player.Step();
+        return log.ToString().Contains("Advertisement: ad shown");
+    }
+
+    [Fact]
+    public void AdsStayUntilThePurchaseIsPaidThenNoAdAfterAVictory()
+    {
+        Town.NewGame();
+        MenuController menu = CheatCodeTests.WithCheats(() => Town.Continue());
+        SettingPage page = GooglePlayTests.OpenSettings(menu);
+        page.ClickToPurchaseAdsRemoval();
+        Assert.StartsWith("Purchase Unsuccessful.", Answer());
+        Assert.False(AdsRemoved);
+        Assert.True(AdsRemovalButton(page).interactable);
+        page.ClosePage();
+        Assert.True(AdShownAfterVictory(menu));
+        Assert.Contains("LogEvent(Battle, Finished Battle in Normal Mode, Win, 0)", GooglePlayServiceController.Instance.googleAnalytics.hits);
+
+        menu = UnityEngine.Object.FindObjectOfType<MenuController>();
+        page = GooglePlayTests.OpenSettings(menu);
+        GoogleIAB.SetPaidForTest(AdsRemovalId, true);
+        page.ClickToPurchaseAdsRemoval();
+        Assert.Equal("You have successfully removed advertisement.", Answer());
+        Assert.True(AdsRemoved);
+        Assert.False(AdsRemovalButton(page).interactable);
+        page.ClosePage();
+        Assert.False(AdShownAfterVictory(menu));
+        Assert.Empty(Player.Exceptions);
     }
 
     [Fact]
@@ -26,11 +75,11 @@ public class AdsRemovalTests
         MenuController menu = Town.NewGame();
         SettingPage page = GooglePlayTests.OpenSettings(menu);
         page.ClickToRestoreInAppPurchases();
-        Assert.Equal("No Purchases", Answer());
+        Assert.Equal("Nothing to restore from in-app purchase.", Answer());
         Assert.False(AdsRemoved);
         GoogleIAB.SetPaidForTest(AdsRemovalId, true);
         page.ClickToPurchaseAdsRemoval();
-        Assert.Equal("Purchase Successful", Answer());
+        Assert.Equal("You have successfully removed advertisement.", Answer());
 
         menu.ClickToDeleteProgress();
         Boot.StepUntil(() => Player.Scene == "StartingScene");
@@ -38,16 +87,16 @@ public class AdsRemovalTests
         Assert.False(AdsRemoved);
         Assert.True(AdsRemovalButton(page).interactable);
         page.ClickToRestoreInAppPurchases();
-        Assert.Equal("Restore Complete", Answer());
+        Assert.Equal("You have successfully restored your in-app purchases.", Answer());
         Assert.True(AdsRemoved);
         Assert.False(AdsRemovalButton(page).interactable);
 
-        menu = Object.FindObjectOfType<MenuController>();
+        menu = UnityEngine.Object.FindObjectOfType<MenuController>();
         menu.ClickToDeleteProgress();
         Boot.StepUntil(() => Player.Scene == "StartingScene");
         page = GooglePlayTests.OpenSettings(Town.NewGameFromTitle());
         page.ClickToPurchaseAdsRemoval();
-        Assert.Equal("Restore Complete", Answer());
+        Assert.Equal("You have successfully restored your in-app purchases.", Answer());
         Assert.True(AdsRemoved);
         Assert.Empty(Player.Exceptions);
     }

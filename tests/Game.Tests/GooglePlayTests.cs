@@ -7,13 +7,14 @@ public class GooglePlayTests
 {
     const uint GoldAchievementId = 2;
 
-    // The town's settings button, then frames until the page is down.
+    // The town's settings button (it closes a page that is open first), then frames until the page is down.
     public static SettingPage OpenSettings(MenuController menu)
     {
-        Boot.StepUntil(() => menu.GetCurrentPage() == null && !menu.GetIsLoading());
-        menu.CheckPage();
+        SettingPage page = null;
         Boot.StepUntil(() => !menu.GetIsLoading());
-        return Object.FindObjectOfType<SettingPage>();
+        menu.CheckPage();
+        Boot.StepUntil(() => (page = Object.FindObjectOfType<SettingPage>()) != null && !menu.GetIsLoading());
+        return page;
     }
 
     static string CollectGoldAchievement() =>
