@@ -43,4 +43,39 @@ public class BattleTests
         Assert.Equal(items + equipment, Hero.GetItemList().Count);
         Assert.True(Hero.HaveBrokenArtifact(GameDataManager.Instance.GetSelectedStageInfo(1, 1, 0).GetDroppableArtifactId()));
     }
+
+    [Fact]
+    public void DefeatOffersOneReviveThenSavesTheDefeat()
+    {
+        Town.NewGame(1);
+        MenuController menu = Town.Continue();
+        int gold = Hero.GetGold();
+        Random.seed = 2;
+        GameManager game = Battle.Enter(menu);
+        PlayerCharacter hero = game.GetCurrentPlayerCharacter();
+
+        for (int turn = 0; turn < 40 && Battle.PlayTurn(false); turn++) { }
+        Assert.True(hero.GetIsDead());
+        Boot.StepUntil(() => MessageBox.HasMessageBox());
+        Assert.Equal("Revive", Object.FindObjectOfType<MessageEvent>().TitleField.text);
+        Battle.Yes();
+        Assert.True(Boot.StepUntil(() => !hero.GetIsDead()));
+        Assert.Equal(Mathf.CeilToInt(hero.GetCurrentStats().GetHitpoint() * 0.5f), hero.GetCurrentHitpoint());
+        Assert.True(Battle.WaitForTurn());
+
+        for (int turn = 0; turn < 40 && Battle.PlayTurn(false); turn++) { }
+        Assert.True(hero.GetIsDead());
+        ResultPage page = null;
+        Boot.StepUntil(() => (page = Object.FindObjectOfType<ResultPage>()) != null);
+        Assert.False(MessageBox.HasMessageBox());
+        int experience = Hero.GetCurrentCharacterStatus().GetCurrentExperience();
+        page.ClickToGoToTown();
+        Boot.StepUntil(() => Player.Scene == "MainMenu");
+        Assert.Empty(Player.Exceptions);
+
+        Town.Continue();
+        Assert.False(Hero.IsCompletedStageAdded(new PlayerManager.DungeonStageData(1, 1, 0)));
+        Assert.Equal(gold, Hero.GetGold());
+        Assert.Equal(experience, Hero.GetCurrentCharacterStatus().GetCurrentExperience());
+    }
 }
