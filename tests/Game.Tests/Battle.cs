@@ -7,18 +7,32 @@ public static class Battle
     // The Yes of the message box on screen (a warning, a stage, a surrender, a revive).
     public static void Yes() => Object.FindObjectOfType<MessageEvent>().YesButton.onClick.Invoke();
 
-    // From the town: the map (a warning answered Yes), the zone chosen twice, the stage's button and its Yes; the first turn.
-    public static GameManager Enter(MenuController menu, int zoneId = 1, int stageIndex = 0)
+    // From the town: the map (a warning answered Yes), the world map once its zone buttons show.
+    public static WorldMap OpenMap(MenuController menu)
     {
         menu.GoToMapSelectionPage();
         Player.Step();
         if (MessageBox.HasMessageBox()) Yes();
         WorldMap world = null;
         Boot.StepUntil(() => (world = Object.FindObjectOfType<WorldMap>()) != null && world.buttonObjects[0].activeSelf);
+        return world;
+    }
+
+    // A zone's button tapped twice (select, enter): its page of stage buttons.
+    public static DungeonZone OpenZone(WorldMap world, int zoneId)
+    {
         world.SelectZone(zoneId);
         Player.Step();
         world.SelectZone(zoneId);
-        Boot.StepUntil(() => Object.FindObjectOfType<DungeonZone>() != null);
+        DungeonZone zone = null;
+        Boot.StepUntil(() => (zone = Object.FindObjectOfType<DungeonZone>()) != null);
+        return zone;
+    }
+
+    // The map, the zone, the stage's button and its Yes: GameScene at the first turn.
+    public static GameManager Enter(MenuController menu, int zoneId = 1, int stageIndex = 0)
+    {
+        OpenZone(OpenMap(menu), zoneId);
         PlayerManager.Instance.LevelButtonList[stageIndex].selectButtonRef.onClick.Invoke();
         Yes();
         Boot.StepUntil(() => Player.Scene == "GameScene");
