@@ -63,8 +63,9 @@ namespace UnityEngine
     {
         internal static HashSet<KeyCode> nextKeys = new HashSet<KeyCode>(), keys = new HashSet<KeyCode>();
         internal static int nextMouse, mouse, mouseUp;
-        internal static void Next() { keys = nextKeys; nextKeys = new HashSet<KeyCode>(); mouseUp = mouse; mouse = nextMouse; nextMouse = 0; }
-        internal static void Clear() { nextKeys.Clear(); keys.Clear(); nextMouse = mouse = mouseUp = 0; }
+        internal static Touch[] nextTouches = new Touch[0], touches = new Touch[0];
+        internal static void Next() { keys = nextKeys; nextKeys = new HashSet<KeyCode>(); mouseUp = mouse; mouse = nextMouse; nextMouse = 0; touches = nextTouches; nextTouches = new Touch[0]; }
+        internal static void Clear() { nextKeys.Clear(); keys.Clear(); nextMouse = mouse = mouseUp = 0; nextTouches = touches = new Touch[0]; }
 
         public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
@@ -73,8 +74,8 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => (mouse & 1 << button) != 0;
         public static bool GetMouseButtonUp(int button) => (mouseUp & 1 << button) != 0;
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => default;
+        public static int touchCount => touches.Length;
+        public static Touch GetTouch(int index) => touches[index];
     }
 
     public static class PlayerPrefs

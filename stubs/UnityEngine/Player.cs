@@ -96,6 +96,9 @@ namespace UnityEngine
         // Presses a mouse button for the next frame (released the frame after).
         public static void PressMouse(int button) => Input.nextMouse |= 1 << button;
 
+        // Fingers on the screen for the next frame (their phases and positions as the host reports them).
+        public static void Touch(params Touch[] touches) => Input.nextTouches = touches;
+
         // A scene object standing for one from a scene file: its scripts' object fields get placeholder children.
         public static GameObject Placeholder(string name, Transform parent = null)
         {
