@@ -78,4 +78,41 @@ public class BattleTests
         Assert.Equal(gold, Hero.GetGold());
         Assert.Equal(experience, Hero.GetCurrentCharacterStatus().GetCurrentExperience());
     }
+
+    [Fact]
+    public void CombatRulesKillRewardsAndLevelUp()
+    {
+        Town.NewGame(1);
+        Random.seed = 5;
+        GameManager game = Battle.Enter(Town.Continue());
+        PlayerCharacter hero = game.GetCurrentPlayerCharacter();
+        EnemyCharacter enemy = game.GetEnemyCharacterList()[0];
+        int hp = hero.GetCurrentHitpoint(), defense = hero.GetCurrentStats().GetDefense();
+
+        hero.TakeDamage(defense + 3);
+        Assert.Equal(hp - 3, hero.GetCurrentHitpoint());
+        hero.TakeDamage(0);
+        Assert.Equal(hp - 4, hero.GetCurrentHitpoint());
+        hero.SetIsStunned(true);
+        hero.SetFacingAngle(enemy.GetFacingAngle());
+        enemy.Attack(hero);
+        Assert.Equal(hp - 4 - System.Math.Max(1, Mathf.RoundToInt((enemy.GetCurrentStats().GetAttackDamage() - defense) * 1.5f)), hero.GetCurrentHitpoint());
+
+        Character.CharacterStatus status = Hero.GetCurrentCharacterStatus();
+        int experience = status.GetCurrentExperience(), gold = game.GetCollectedGold(), kills = game.GetNumberOfKills();
+        float rate = hero.GetCharacterLevel() > enemy.GetCharacterLevel() ? 0.5f : 1f;
+        enemy.TakeDamage(enemy.GetCurrentHitpoint(), hero, false, true);
+        Assert.True(enemy.GetIsDead());
+        Assert.Equal(kills + 1, game.GetNumberOfKills());
+        Assert.DoesNotContain(enemy, game.GetEnemyCharacterList());
+        Assert.Equal(experience + Mathf.CeilToInt(enemy.GetBasicInfo().GetRewardExperience() * enemy.GetCharacterLevel() * rate), status.GetCurrentExperience());
+        Assert.Equal(gold + enemy.GetBasicInfo().GetRewardGold() * enemy.GetCharacterLevel(), game.GetCollectedGold());
+
+        int level = status.GetCharacterLevel(), points = status.GetSkillPoint();
+        Assert.True(status.AddExperience(status.GetMaxExperience() - status.GetCurrentExperience(), true));
+        Assert.Equal(level + 1, status.GetCharacterLevel());
+        Assert.Equal(points + 1, status.GetSkillPoint());
+        Assert.Equal(status.CalculateMaxExperience(level + 1), status.GetMaxExperience());
+        Assert.Empty(Player.Exceptions);
+    }
 }
