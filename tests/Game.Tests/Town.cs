@@ -7,6 +7,12 @@ public static class Town
     public static MenuController NewGame(uint heroId = 2)
     {
         Boot.Start();
+        return NewGameFromTitle(heroId);
+    }
+
+    // From the title screen in the same run: a frame, New Game (which wipes the save), intro, hero heroId, town.
+    public static MenuController NewGameFromTitle(uint heroId = 2)
+    {
         Player.Step();
         Object.FindObjectOfType<StartingScene>().ClickToNewGame();
         SkipIntro();
@@ -19,9 +25,11 @@ public static class Town
         return InTown();
     }
 
-    // The game quit (prefs saved) and started again on the same prefs file, at the title screen.
+    // The game quit (prefs saved) and started again on the same prefs file, at the title screen; the run before it
+    // must not have thrown (the restart clears Player.Exceptions).
     public static void Restart()
     {
+        Xunit.Assert.Empty(Player.Exceptions);
         Application.Quit();
         Player.Reset();
         UnityEngine.Random.seed = 1;
