@@ -4,15 +4,12 @@ using UnityEngine;
 
 public static class Battle
 {
-    // The Yes of the message box on screen (a warning, a stage, a surrender, a revive).
-    public static void Yes() => Object.FindObjectOfType<MessageEvent>().YesButton.onClick.Invoke();
-
     // From the town: the map (a warning answered Yes), the world map once its zone buttons show.
     public static WorldMap OpenMap(MenuController menu)
     {
         menu.GoToMapSelectionPage();
         Player.Step();
-        if (MessageBox.HasMessageBox()) Yes();
+        Ui.Answer();
         WorldMap world = null;
         Boot.StepUntil(() => (world = Object.FindObjectOfType<WorldMap>()) != null && world.buttonObjects[0].activeSelf);
         return world;
@@ -33,8 +30,8 @@ public static class Battle
     public static GameManager Enter(MenuController menu, int zoneId = 1, int stageIndex = 0)
     {
         OpenZone(OpenMap(menu), zoneId);
-        PlayerManager.Instance.LevelButtonList[stageIndex].selectButtonRef.onClick.Invoke();
-        Yes();
+        Ui.Press(PlayerManager.Instance.LevelButtonList[stageIndex].selectButtonRef);
+        Ui.Answer();
         Boot.StepUntil(() => Player.Scene == "GameScene");
         WaitForTurn();
         return GameManager.Instance;

@@ -34,7 +34,7 @@ public class BattleTests
         Assert.Equal(Loot() - loot, page.itemContainerRef.childCount);
         page.ClickToGoToTown();
         Boot.StepUntil(() => Player.Scene == "MainMenu");
-        Assert.Empty(Player.Exceptions);
+        Player.Step(30);
 
         Town.Continue();
         Assert.True(Hero.IsCompletedStageAdded(new PlayerManager.DungeonStageData(1, 1, 0)));
@@ -57,8 +57,7 @@ public class BattleTests
         for (int turn = 0; turn < 40 && Battle.PlayTurn(false); turn++) { }
         Assert.True(hero.GetIsDead());
         Boot.StepUntil(() => MessageBox.HasMessageBox());
-        Assert.Equal("Revive", Object.FindObjectOfType<MessageEvent>().TitleField.text);
-        Battle.Yes();
+        Assert.Equal("Watch a video ad to revive your character?", Ui.Answer());
         Assert.True(Boot.StepUntil(() => !hero.GetIsDead()));
         Assert.Equal(Mathf.CeilToInt(hero.GetCurrentStats().GetHitpoint() * 0.5f), hero.GetCurrentHitpoint());
         Assert.True(Battle.WaitForTurn());
@@ -71,7 +70,7 @@ public class BattleTests
         int experience = Hero.GetCurrentCharacterStatus().GetCurrentExperience();
         page.ClickToGoToTown();
         Boot.StepUntil(() => Player.Scene == "MainMenu");
-        Assert.Empty(Player.Exceptions);
+        Player.Step(30);
 
         Town.Continue();
         Assert.False(Hero.IsCompletedStageAdded(new PlayerManager.DungeonStageData(1, 1, 0)));

@@ -16,16 +16,16 @@ public class DungeonChoiceTests
         Battle.OpenZone(world, 1);
         Assert.Equal(new[] { true, false, false, false, false }, Open());
 
-        PlayerManager.Instance.LevelButtonList[0].selectButtonRef.onClick.Invoke();
-        Battle.Yes();
+        Ui.Press(PlayerManager.Instance.LevelButtonList[0].selectButtonRef);
+        Assert.StartsWith("Do you want to search <color=yellow>1-1</color>?", Ui.Answer());
         Boot.StepUntil(() => Player.Scene == "GameScene");
         Assert.Equal(new[] { 1, 1, 0 }, new[] { DataManager.Instance.GetSelectedZoneId(), DataManager.Instance.GetSelectedDungeonPageId(), DataManager.Instance.GetSelectedStageIndex() });
         Assert.True(Battle.WaitForTurn());
         Player.PressKey(KeyCode.Escape);
         Player.Step();
-        Assert.Equal("Surrender", Object.FindObjectOfType<MessageEvent>().TitleField.text);
-        Battle.Yes();
+        Assert.Equal("Are you sure you want to leave the dungeon and go back to town?", Ui.Answer());
         Boot.StepUntil(() => Player.Scene == "MainMenu");
+        Player.Step(30);
 
         PlayerPrefs.SetString("CompleteLevelDataList", "1_1_0");
         Battle.OpenZone(Battle.OpenMap(Town.Continue()), 1);
@@ -40,10 +40,7 @@ public class DungeonChoiceTests
         MenuController menu = Town.Continue();
         menu.GoToMapSelectionPage();
         Player.Step();
-        MessageEvent box = Object.FindObjectOfType<MessageEvent>();
-        Assert.Equal("Entering the Dungeon without any weapon and skill is very dangerous. Are you sure you want to do so?", box.MessageField.text);
-        box.NoButton.onClick.Invoke();
-        Player.Step();
+        Assert.Equal("Entering the Dungeon without any weapon and skill is very dangerous. Are you sure you want to do so?", Ui.Answer(false));
         Assert.Equal("ARMORY", menu.menuTitleTextRef.text);
         Assert.Null(Object.FindObjectOfType<MapSelection>());
 
@@ -52,10 +49,7 @@ public class DungeonChoiceTests
             PlayerManager.Instance.AddItem(ItemManager.Instance.InitNewItem(1));
         menu.GoToMapSelectionPage();
         Player.Step();
-        box = Object.FindObjectOfType<MessageEvent>();
-        Assert.Equal("Item Overloaded", box.TitleField.text);
-        box.OkButton.onClick.Invoke();
-        Player.Step();
+        Assert.StartsWith("You cannot enter the Dungeon because your items are more than your storage size.", Ui.Answer());
         Assert.Equal("ARMORY", menu.menuTitleTextRef.text);
         Assert.Null(Object.FindObjectOfType<MapSelection>());
     }
@@ -71,8 +65,7 @@ public class DungeonChoiceTests
         world.SelectZone(3);
         Player.Step();
         world.SelectZone(3);
-        Assert.Equal("Stage", Object.FindObjectOfType<MessageEvent>().TitleField.text);
-        Battle.Yes();
+        Assert.StartsWith("Are you sure you want to enter", Ui.Answer());
         Boot.StepUntil(() => Player.Scene == "GameScene");
         Assert.True(Battle.WaitForTurn());
         Assert.True(DataManager.Instance.GetSelectedStageInfo().GetIsBossStage());
