@@ -71,7 +71,7 @@ public static class Battle
         return WaitForTurn();
     }
 
-    static IEnumerable<Ground> Grounds(GameManager game)
+    public static IEnumerable<Ground> Grounds(GameManager game)
     {
         for (int x = 0; x < game.GetMapWidth(); x++)
             for (int y = 0; y < game.GetMapHeight(); y++)

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -113,5 +114,28 @@ public class BattleTests
         Assert.Equal(points + 1, status.GetSkillPoint());
         Assert.Equal(status.CalculateMaxExperience(level + 1), status.GetMaxExperience());
         Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void PlannedStepsSpendActionPointsAndUndoGivesThemBack()
+    {
+        Town.NewGame(1);
+        GameManager game = Battle.Enter(Town.Continue());
+        Player.Step(30);
+        Character hero = game.GetSelectedCharacter();
+        Ground start = hero.CurrentGround;
+        int points = hero.GetCurrentActionPoint();
+        Ground target = Battle.Grounds(game).First(g => g.GetIsSelectable());
+
+        game.OnGroundSelected(target, false, true, false);
+        Player.Step(30);
+        Assert.Equal(target, hero.TempGround);
+        Assert.Equal(points - (hero.GetPathHistoryCount() - 1), hero.GetCurrentActionPoint());
+        Assert.True(hero.GetPathHistoryCount() > 1);
+        InputManager.Instance.ClickOnUndoActionButton();
+        Player.Step(30);
+        Assert.Equal(start, hero.TempGround);
+        Assert.Equal(1, hero.GetPathHistoryCount());
+        Assert.Equal(points, hero.GetCurrentActionPoint());
     }
 }
