@@ -27,9 +27,13 @@ public class DungeonChoiceTests
         Boot.StepUntil(() => Player.Scene == "MainMenu");
         Player.Step(30);
 
-        PlayerPrefs.SetString("CompleteLevelDataList", "1_1_0");
-        Battle.OpenZone(Battle.OpenMap(Town.Continue()), 1);
+        PlayerPrefs.SetString("CompleteLevelDataList", "1_1_0,1_1_4");
+        DungeonZone zone = Battle.OpenZone(Battle.OpenMap(Town.Continue()), 1);
         Assert.Equal(new[] { true, true, false, false, false }, Open());
+        Ui.Press(zone.rightArrowButtonRef, zone.ClickToPageRight);
+        Player.Step(30);
+        Assert.Equal(2, DataManager.Instance.GetSelectedDungeonPageId());
+        Assert.Equal(new[] { true, false, false, false, false }, Open());
         Assert.Empty(Player.Exceptions);
     }
 
