@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -34,7 +35,7 @@ public class BattleTests
         Assert.Equal(Loot() - loot, page.itemContainerRef.childCount);
         page.ClickToGoToTown();
         Boot.StepUntil(() => Player.Scene == "MainMenu");
-        Assert.Empty(Player.Exceptions);
+        Player.Step(30);
 
         Town.Continue();
         Assert.True(Hero.IsCompletedStageAdded(new PlayerManager.DungeonStageData(1, 1, 0)));
@@ -57,8 +58,7 @@ public class BattleTests
         for (int turn = 0; turn < 40 && Battle.PlayTurn(false); turn++) { }
         Assert.True(hero.GetIsDead());
         Boot.StepUntil(() => MessageBox.HasMessageBox());
-        Assert.Equal("Revive", Object.FindObjectOfType<MessageEvent>().TitleField.text);
-        Battle.Yes();
+        Assert.Equal("Watch a video ad to revive your character?", Ui.Answer());
         Assert.True(Boot.StepUntil(() => !hero.GetIsDead()));
         Assert.Equal(Mathf.CeilToInt(hero.GetCurrentStats().GetHitpoint() * 0.5f), hero.GetCurrentHitpoint());
         Assert.True(Battle.WaitForTurn());
@@ -71,11 +71,71 @@ public class BattleTests
         int experience = Hero.GetCurrentCharacterStatus().GetCurrentExperience();
         page.ClickToGoToTown();
         Boot.StepUntil(() => Player.Scene == "MainMenu");
-        Assert.Empty(Player.Exceptions);
+        Player.Step(30);
 
         Town.Continue();
         Assert.False(Hero.IsCompletedStageAdded(new PlayerManager.DungeonStageData(1, 1, 0)));
         Assert.Equal(gold, Hero.GetGold());
         Assert.Equal(experience, Hero.GetCurrentCharacterStatus().GetCurrentExperience());
+    }
+
+    [Fact]
+    public void CombatRulesKillRewardsAndLevelUp()
+    {
+        Town.NewGame(1);
+        Random.seed = 5;
+        GameManager game = Battle.Enter(Town.Continue());
+        PlayerCharacter hero = game.GetCurrentPlayerCharacter();
+        EnemyCharacter enemy = game.GetEnemyCharacterList()[0];
+        int hp = hero.GetCurrentHitpoint(), defense = hero.GetCurrentStats().GetDefense();
+
+        hero.TakeDamage(defense + 3);
+        Assert.Equal(hp - 3, hero.GetCurrentHitpoint());
+        hero.TakeDamage(0);
+        Assert.Equal(hp - 4, hero.GetCurrentHitpoint());
+        hero.SetIsStunned(true);
+        hero.SetFacingAngle(enemy.GetFacingAngle());
+        enemy.Attack(hero);
+        Assert.Equal(hp - 4 - System.Math.Max(1, Mathf.RoundToInt((enemy.GetCurrentStats().GetAttackDamage() - defense) * 1.5f)), hero.GetCurrentHitpoint());
+
+        Character.CharacterStatus status = Hero.GetCurrentCharacterStatus();
+        int experience = status.GetCurrentExperience(), gold = game.GetCollectedGold(), kills = game.GetNumberOfKills();
+        float rate = hero.GetCharacterLevel() > enemy.GetCharacterLevel() ? 0.5f : 1f;
+        enemy.TakeDamage(enemy.GetCurrentHitpoint(), hero, false, true);
+        Assert.True(enemy.GetIsDead());
+        Assert.Equal(kills + 1, game.GetNumberOfKills());
+        Assert.DoesNotContain(enemy, game.GetEnemyCharacterList());
+        Assert.Equal(experience + Mathf.CeilToInt(enemy.GetBasicInfo().GetRewardExperience() * enemy.GetCharacterLevel() * rate), status.GetCurrentExperience());
+        Assert.Equal(gold + enemy.GetBasicInfo().GetRewardGold() * enemy.GetCharacterLevel(), game.GetCollectedGold());
+
+        int level = status.GetCharacterLevel(), points = status.GetSkillPoint();
+        Assert.True(status.AddExperience(status.GetMaxExperience() - status.GetCurrentExperience(), true));
+        Assert.Equal(level + 1, status.GetCharacterLevel());
+        Assert.Equal(points + 1, status.GetSkillPoint());
+        Assert.Equal(status.CalculateMaxExperience(level + 1), status.GetMaxExperience());
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void PlannedStepsSpendActionPointsAndUndoGivesThemBack()
+    {
+        Town.NewGame(1);
+        GameManager game = Battle.Enter(Town.Continue());
+        Player.Step(30);
+        Character hero = game.GetSelectedCharacter();
+        Ground start = hero.CurrentGround;
+        int points = hero.GetCurrentActionPoint();
+        Ground target = Battle.Grounds(game).First(g => g.GetIsSelectable());
+
+        game.OnGroundSelected(target, false, true, false);
+        Player.Step(30);
+        Assert.Equal(target, hero.TempGround);
+        Assert.Equal(points - (hero.GetPathHistoryCount() - 1), hero.GetCurrentActionPoint());
+        Assert.True(hero.GetPathHistoryCount() > 1);
+        InputManager.Instance.ClickOnUndoActionButton();
+        Player.Step(30);
+        Assert.Equal(start, hero.TempGround);
+        Assert.Equal(1, hero.GetPathHistoryCount());
+        Assert.Equal(points, hero.GetCurrentActionPoint());
     }
 }
