@@ -66,6 +66,14 @@ public class InventoryItem : MonoBehaviour
     public void HideNewIndicator()
     {
         newIndicatorRef.SetActive(false);
+
+        // A seen item is new no more, so the armory's gear warning can clear.
+        uint newItemId = (itemRef as EquitableItem).GetNewItemId();
+        if (PlayerManager.Instance.IsInsideGainedItemIdList(newItemId))
+        {
+            PlayerManager.Instance.RemoveGainedItemId(newItemId);
+            PlayerManager.Instance.SaveGainedItemIds();
+        }
     }
 
     public void ShowBrokenIndicator()

@@ -132,6 +132,14 @@ public class TownPagesTests
         menu = Town.Continue();
         Assert.False(menu.warningForTrainingHallRef.activeSelf);
         Assert.True(menu.warningForArmoryRef.activeSelf);
+
+        // Seeing each new item clears it; the bubble goes once none is new.
+        InventoryPage armory = Open<InventoryPage>(menu, menu.GoToArmoryPage);
+        foreach (InventoryItem item in armory.availableScrollListRef.gameObject.GetComponentsInChildren<InventoryItem>())
+            Ui.Tap(item.GetItemDraggingObject());
+        Close(menu);
+        Assert.False(PlayerManager.Instance.HasGainedItemId());
+        Assert.False(Town.Continue().warningForArmoryRef.activeSelf);
         Assert.Empty(Player.Exceptions);
     }
 
