@@ -71,6 +71,9 @@ public static class Scenes
         {
             MenuController menu = Root("MenuController").AddComponent<MenuController>();
             menu.canvasRef = menu.gameObject.AddComponent<Canvas>();
+            menu.tutorialPageRef = Child<TutorialPage>(menu, "TutorialPage");
+            menu.tutorialPageRef.tutorialPagePaths = new[] { "Images/Tutorial/Tutorial_1", "Images/Tutorial/Tutorial_2", "Images/Tutorial/Tutorial_3" };
+            menu.tutorialPageRef.gameObject.SetActive(false);
             StartingPage startingPage = Root("StartingPage").AddComponent<StartingPage>();
             startingPage.menuControllerRef = menu;
             Player.Fill(startingPage);
@@ -88,6 +91,7 @@ public static class Scenes
             cameraController.cameraShakeRef = cameraController.gameObject.AddComponent<CameraShake>();
             cameraController.cameraRef = Child<Camera>(cameraController, "Main Camera");
             cameraController.cameraRef.gameObject.tag = "MainCamera";
+            cameraController.moveSpeedRate = 0.02f;
             game.gameViewCameraRef = cameraController;
             Root("EventSystem").AddComponent<EventSystem>();
         });
