@@ -1131,6 +1131,7 @@ public class Character : MonoBehaviour {
 			{
 				groundForPath.ResetPathFinding();
 			}
+			targetGround.ResetPathFinding();
 		}
 
 		if (GameManager.Instance.gameViewCameraRef.GetIsZoomingIn())

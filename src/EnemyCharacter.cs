@@ -452,6 +452,7 @@ public class EnemyCharacter : Character {
                         // A killed target gets a fixed one-second pause, since it will never go
                         // back to idle and waiting for it would never end.
                         if (attackTarget.GetIsDead ()) {
+                            isAttackFinished = true;
                             yield return new WaitForSeconds (1.0f);
                         } else {
                             // Waits until the target has also finished any counter-attack of its
