@@ -43,7 +43,7 @@ public class TavernTests
                 case 'N': Ui.Press(panel.talkNext); break;
                 case 'D': case 'P': Gesture(asks[k + 1] == 'P'); break;
                 case 'T': case '2':
-                    for (int i = asks[k + 1] - 'T' == 0 ? 1 : 2; i > 0; i--) { game.OnGroundSelected(Assert.Single(Marked(game)), false, true, false); Player.Step(15); }
+                    for (int i = asks[k + 1] == '2' ? 2 : 1; i > 0; i--) { game.OnGroundSelected(Assert.Single(Marked(game)), false, true, false); Player.Step(15); }
                     break;
                 case 'U': Ui.Press(GameUiManager.Instance.undoActionBtnRef, InputManager.Instance.ClickOnUndoActionButton); break;
                 case 'S': GameUiManager.Instance.GetSkillButtonsList()[0].GetComponent<SkillButton>().selectableButtonRef.OnPointerClick(null); break;
@@ -116,6 +116,79 @@ public class TavernTests
         Assert.False(pictures.rightButtonRef.activeSelf);
         pictures.CloseTutorial();
         Assert.False(pictures.gameObject.activeSelf);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void TutorialTwoArmsBothHandsWithTheBowAndWaitsForAnUndo()
+    {
+        MenuController menu = Ui.Town2();
+        Ui.Open<TavernPage>(menu, m => m.GoToTavernPage()).TutorialSelection(2);
+        Boot.StepUntil(() => Player.Scene == "GameScene");
+        Player.Step(30);
+        ConversationData conversation = TutorialManager.Instance.GetConversation(2);
+        uint bow = ((EquitableItem)DataManager.Instance.GetItemOwnedList().Single()).GetNewItemId();
+        Assert.Equal(new List<uint> { 0, 0, bow, bow }, DataManager.Instance.GetEquippedItemList());
+
+        Assert.Equal(Enumerable.Range(0, conversation.conversation.Count), PlayTutorial(2, "NNTUT2XW2XWW"));
+        Assert.Equal("2", PlayerPrefs.GetString("CompletedTutorialIDs"));
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void ChallengeRunsUntilTheHeroDiesAndKeepsTheBestKillCount()
+    {
+        Town.NewGame(2);
+        PlayerPrefs.SetString("2_CharacterInfo", "2__8_10_0_0"); // the save at level 8: the hero outlasts five kills
+        MenuController menu = Town.Continue();
+        int gold = Hero.GetGold(), experience = Hero.GetCurrentCharacterStatus().GetCurrentExperience(), items = Hero.GetItemList().Count;
+        int record = 0;
+        foreach (bool attack in new[] { true, false })
+        {
+            TavernPage tavern = Ui.Open<TavernPage>(menu, m => m.GoToTavernPage());
+            Assert.Equal(record.ToString(), tavern.highscoreText.text);
+            Random.seed = 1;
+            tavern.AcceptChallenge();
+            Boot.StepUntil(() => Player.Scene == "GameScene");
+            Battle.WaitForTurn();
+            GameManager game = GameManager.Instance;
+            Assert.Equal(8, game.GetCurrentPlayerCharacter().GetCharacterLevel());
+            Assert.Equal(Hero.GetEquippedSkillIdList(), DataManager.Instance.GetSkillList());
+            int level = GameDataManager.Instance.GetChallengeStageInfo().GetMonsterLevelMinimum();
+            HashSet<EnemyCharacter> met = new HashSet<EnemyCharacter>();
+            do
+            {
+                foreach (EnemyCharacter enemy in game.GetEnemyCharacterList())
+                    if (met.Add(enemy)) Assert.Equal(level + game.GetNumberOfKills() / 5, enemy.GetCharacterLevel());
+            } while (Battle.PlayTurn(attack));
+            Assert.True(game.GetCurrentPlayerCharacter().GetIsDead());
+            Assert.Equal(attack, met.Any(e => e.GetCharacterLevel() > level));
+            Assert.False(MessageBox.HasMessageBox());
+            record = System.Math.Max(record, game.GetNumberOfKills());
+            tavern = BackInTown();
+            Assert.True(tavern.ConversationBubble[1].activeSelf);
+            Assert.Equal(record.ToString(), tavern.highscoreText.text);
+            Assert.Equal(record.ToString(), PlayerPrefs.GetString("TavernData").Split('_')[0]);
+            Assert.Equal(gold, Hero.GetGold());
+            Assert.Equal(experience, Hero.GetCurrentCharacterStatus().GetCurrentExperience());
+            Assert.Equal(items, Hero.GetItemList().Count);
+            menu = Town.Continue();
+        }
+        Assert.Equal(record.ToString(), Ui.Open<TavernPage>(menu, m => m.GoToTavernPage()).highscoreText.text);
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
+    public void StoryReplayFromTheTavernComesBackToItsStoryPanel()
+    {
+        MenuController menu = Ui.Town2();
+        Ui.Open<TavernPage>(menu, m => m.GoToTavernPage()).PlayCutScene(1);
+        Assert.True(Boot.StepUntil(() => Player.Scene == "StoryPage", 60));
+        Assert.Equal(1, DataManager.Instance.GetStorySceneId());
+        TavernPage tavern = BackInTown();
+        Assert.True(tavern.ConversationBubble[2].activeSelf);
+        Assert.Equal(-1, DataManager.Instance.GetStorySceneId());
+        Assert.False(DataManager.Instance.GetIsCutSceneMode());
         Assert.Empty(Player.Exceptions);
     }
 }
