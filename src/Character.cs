@@ -946,6 +946,7 @@ public class Character : MonoBehaviour {
 				
 				// Head for the facing direction if a target is in sight
 				List<Ground> attackableGroundList = GetTargetingGroundList(basicInfo.GetSightRange(), true);
+				bool isTargetInSight = false;
 
 				foreach (Ground attackableGround in attackableGroundList)
 				{
@@ -957,6 +958,7 @@ public class Character : MonoBehaviour {
 					if (attackTarget != null && !attackTarget.GetIsInvisible() && attackTarget.GetIsPlayer() != GetIsPlayer())
 					{
 						selectedDir = ConvertFacingAngleToUnitPosition(facingAngle);
+						isTargetInSight = true;
 					}
 				}
 
@@ -1007,6 +1009,13 @@ public class Character : MonoBehaviour {
 
 							remainingActionPoint--;
 						}
+					}
+
+					// No step toward a target in sight ends the patrol; that same step would be
+					// tried again on every pass.
+					if (!isAvailableSpace && isTargetInSight)
+					{
+						remainingActionPoint = 0;
 					}
 				}
 				else

@@ -10,8 +10,9 @@ public class SkillOfSkillDamageBooster : Skill
 
     public override void OnEventHappened(GameEvent.EventTypes eventType, ref CharacterStats skillStats, ref GameEvent.EventData statusData)
     {
-        // Adds to the owner's skill damage on every all-time event, not to skillStats.
-        if(GameEvent.IsAllTimeEvent(eventType))
+        // Adds to the owner's skill damage on every all-time event and on casting (the event just
+        // before a skill deals its damage), not to skillStats.
+        if(GameEvent.IsAllTimeEvent(eventType) || eventType == GameEvent.EventTypes.ON_CASTING_SPELL)
         {
             this.GetOwner().SetSkillDamage(this.GetOwner().GetSkillDamage() + this.GetBonusSkillDamage());
         }
