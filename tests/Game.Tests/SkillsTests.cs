@@ -74,11 +74,7 @@ public class SkillsTests
         {
             if (button.GetIsMeetingCondition())
             {
-                // The tap: pressed (its description shown), released, clicked.
-                button.selectableButtonRef.OnPointerDown(null);
-                button.selectableButtonRef.OnPointerUp(null);
-                button.selectableButtonRef.OnPointerClick(null);
-                Player.Step(30);
+                Tap(button);
                 Ground target = skill is TargetableSkill ? Battle.Grounds(Game).FirstOrDefault(g => g.GetIsCastable() && (empty ? g.GetOccupier() == null : g.GetOccupier() is EnemyCharacter))
                     : skill is CastableSkill area ? area.GetTargetGroundList().FirstOrDefault(g => g.GetOccupier() is EnemyCharacter) : skill.GetOwner().CurrentGround;
                 if (target != null && skill is TargetableSkill) Game.OnGroundSelected(target, false, true, false);
@@ -89,6 +85,15 @@ public class SkillsTests
             Assert.True(Battle.PlayTurn(false));
         }
         throw new Exception("no target for " + skill.GetType().Name);
+    }
+
+    // A tap on a skill button: pressed (its description shown), released, clicked.
+    static void Tap(SkillButton button)
+    {
+        button.selectableButtonRef.OnPointerDown(null);
+        button.selectableButtonRef.OnPointerUp(null);
+        button.selectableButtonRef.OnPointerClick(null);
+        Player.Step(30);
     }
 
     static int Steps(Ground from, Ground to) => Character.UnitPosition.GetDistanceBetweenTwoPositions(from.GetGroundPosition(), to.GetGroundPosition());
@@ -181,7 +186,11 @@ public class SkillsTests
                         id--;
                     }
                     break;
-                case 10: Assert.True(ground.GetIsBlocked() && !ground.GetIsPenetrable()); break;
+                case 10:
+                    // The wall stands for its turns of the hero's (no turn more, unlike a buff).
+                    Assert.False(ground.GetIsPenetrable());
+                    Assert.Equal(((SkillOfIcewall)skill).GetEffectDuration(), TurnsUntilOff(ground.GetIsBlocked));
+                    break;
                 case 11: Assert.Equal(((SkillOfStunningTrap)skill).GetStunDuration(), ground.GetTrap().GetStunDuration()); break;
                 case 16: Assert.Equal(((SkillOfEndurance)skill).GetDamageReduction(), Reduction(hero), 3); break;
             }
@@ -198,7 +207,7 @@ public class SkillsTests
     }
 
     [Fact]
-    public void PassivesRaiseTheHerosStatsAndTheInBattleUpgradeRaisesTheirLevel()
+    public void PassivesChangeTheHerosStatsAndSkillButtonsUpgradeOrRefuse()
     {
         NewGame();
         // Skill id -> the stat it raises and by how much, as its class computes from the hero's basic stats.
@@ -223,7 +232,9 @@ public class SkillsTests
         Assert.Equal(hero.GetBasicStats().GetActionPoint() + ((SkillOfActionPointBooster)swiftness).GetBonusActionPoint(), hero.GetCurrentStats().GetActionPoint());
         Leave();
 
-        hero = Enter(0, 29, 27, 25, 1);
+        hero = Enter(0, 29, 27, 25, 1, 12);
+        SkillButton pierce = GameUiManager.Instance.GetSkillButton(12);
+        Assert.Equal(new object[] { false, "Require BOW Weapon" }, new object[] { pierce.GetIsEnabled(), pierce.GetWarningMessage1() });
         SkillOfVitalityBooster vitality = (SkillOfVitalityBooster)hero.GetSkill(29);
         Assert.Equal(hero.GetBasicStats().GetHitpoint() + vitality.GetBonusHitpoint(), hero.GetCurrentHitpoint());
         SkillOfHitpointRegeneration regeneration = (SkillOfHitpointRegeneration)hero.GetSkill(25);
@@ -233,6 +244,14 @@ public class SkillsTests
         Execute();
         int sorcery = ((SkillOfSkillDamageBooster)hero.GetSkill(27)).GetBonusSkillDamage();
         Assert.Equal(Mathf.RoundToInt(((SkillOfBash)bash).GetStunDamageRate() * hero.GetBasicStats().GetAttackDamage()) + sorcery, hp - target.GetCurrentHitpoint());
+
+        // Bash cools down: its button refuses the next turn, as Pierce's does without a bow.
+        Assert.True(Battle.WaitForTurn());
+        button = GameUiManager.Instance.GetSkillButton(1);
+        Assert.Equal(new object[] { false, "Skill Is Cooling Down" }, new object[] { button.GetIsEnabled(), button.GetWarningMessage1() });
+        Tap(button);
+        Tap(pierce);
+        Assert.Null(Game.GetCurrentSelectedSkill());
 
         // Over four more turns the hero's hitpoints rise only by the regeneration's rate, once every interval turns.
         int heals = 0;
