@@ -118,6 +118,7 @@ public class SkillsTests
         }
     }
 
+    // The share of a blow's damage the character's buffs take off, as the game reckons it when one lands.
     static float Reduction(Character hero)
     {
         GameEvent.EventData hit = new GameEvent.EventData();
