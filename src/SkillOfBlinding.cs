@@ -147,8 +147,7 @@ public class SkillOfBlinding : TargetableSkill
 
 	public float GetBlindingDamageRate ()
 	{
-		// Floored, so a rate of "1.5" deals 1x attack damage.
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [1]));
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
 	}
 
 	public int GetEffectDuration ()

@@ -130,7 +130,8 @@ public class SkillsTests
     public void EachActiveSkillLandsWhatItsClassComputesAndItsBuffWearsOff()
     {
         NewGame();
-        // Skill id -> the damage its class deals to the enemy aimed at (the enemies in reach all together for Gust).
+        // Skill id -> the damage its class deals to the enemy aimed at (the enemies in reach all together for Gust; Blinding's
+        // rate from its data, a pure hit that cannot miss).
         Dictionary<uint, Func<Skill, int>> damage = new Dictionary<uint, Func<Skill, int>>
         {
             { 1, s => s.GetOwnerAttackDamage(((SkillOfBash)s).GetStunDamageRate()) },
@@ -142,7 +143,7 @@ public class SkillsTests
             { 8, s => ((SkillOfGust)s).GetGustAmount() * s.GetOwnerAttackDamage(((SkillOfGust)s).GetGustDamageRate()) },
             { 9, s => s.GetOwnerAttackDamage(((SkillOfAreaDamage)s).GetAreaDamageRate()) },
             { 12, s => s.GetOwnerAttackDamage(((SkillOfPierce)s).GetDamageRate()) },
-            { 13, s => s.GetOwnerAttackDamage(((SkillOfBlinding)s).GetBlindingDamageRate()) },
+            { 13, s => s.GetOwnerAttackDamage(float.Parse(s.GetCurrentUpgradeableData().parameterList[1])) },
             { 14, s => s.GetOwnerAttackDamage(((SkillOfFatalShot)s).GetShootDamageRate()) },
         };
         // Skill id -> the turns of the buff its class puts on the target (the hero for its own), and whether the buff is on.
@@ -168,7 +169,7 @@ public class SkillsTests
             Assert.True(skill.IsCoolingDown());
             int dealt = id == 8 ? hp.Sum(e => e.Value - e.Key.GetCurrentHitpoint()) : target is EnemyCharacter ? hp[target] - target.GetCurrentHitpoint() : 0;
             if (damage.TryGetValue(id, out Func<Skill, int> rule))
-                Assert.Contains(dealt, new[] { rule(skill), id == 14 ? rule(skill) * 2 : 0, hp[target] });
+                Assert.Contains(dealt, new[] { rule(skill), id == 14 ? rule(skill) * 2 : id == 13 ? rule(skill) : 0, hp[target] });
             switch (id)
             {
                 case 2:
