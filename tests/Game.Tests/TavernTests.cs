@@ -182,7 +182,11 @@ public class TavernTests
     public void StoryReplayFromTheTavernComesBackToItsStoryPanel()
     {
         MenuController menu = Ui.Town2();
-        Ui.Open<TavernPage>(menu, m => m.GoToTavernPage()).PlayCutScene(1);
+        TavernPage page = Ui.Open<TavernPage>(menu, m => m.GoToTavernPage());
+        // A new save has two stories unlocked: a later one's button does nothing.
+        Ui.Press(page.StorySceneBtn[5], () => page.PlayCutScene(5));
+        Assert.False(Boot.StepUntil(() => Player.Scene != "MainMenu", 10));
+        Ui.Press(page.StorySceneBtn[1], () => page.PlayCutScene(1));
         Assert.True(Boot.StepUntil(() => Player.Scene == "StoryPage", 60));
         Assert.Equal(1, DataManager.Instance.GetStorySceneId());
         TavernPage tavern = BackInTown();
