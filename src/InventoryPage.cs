@@ -756,8 +756,8 @@ public class InventoryPage : MenuPageWithInventoryBox
     {
         AudioManagementSystem.Instance.Play_UI_Select();
         
-        // Profile listeners are removed while switching characters and added back after the stats
-        // are redrawn.
+        // Profile listeners are removed while switching characters; the profile is repainted for the
+        // new hero and its listeners added back after the stats are redrawn.
         menuControllerRef.profileMenuRef.RemoveListeners();
         if (!isMaleCharacter)
         {
@@ -766,8 +766,9 @@ public class InventoryPage : MenuPageWithInventoryBox
         {
             SelectFemaleCharacter();
         }
+        PlayerManager.Instance.SavePlayerInfo();
         DisplayPlayerStatue();
-        menuControllerRef.profileMenuRef.AddListeners();
+        menuControllerRef.profileMenuRef.Initialize();
     }
 
     #region Character

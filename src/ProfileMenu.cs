@@ -40,10 +40,11 @@ public class ProfileMenu : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Paints every field once from current values before subscribing, so the screen is filled
-	/// before any change event arrives.
+	/// Paints every field, the hero's portrait and name included, once from current values before
+	/// subscribing, so the screen is filled before any change event arrives.
 	/// </summary>
 	public void Initialize () {
+		Start ();
 		OnPlayerGoldUpdated (Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetGold ());
 
 		Character.CharacterStatus playerStatus = Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentCharacterStatus ();

@@ -351,7 +351,7 @@ namespace UnityEngine
             HasQuit = true;
         }
 
-        static readonly HashSet<string> engineSpaces = new HashSet<string> { "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "UnityEngine.Events", "UnityEngine.Audio", "UnityEngine.SocialPlatforms", "UnityEngine.SceneManagement" };
+        static readonly HashSet<string> engineSpaces = new HashSet<string> { "UnityEngine", "UnityEngine.UI", "UnityEngine.EventSystems", "UnityEngine.Events", "UnityEngine.Audio", "UnityEngine.SocialPlatforms" };
         internal static bool IsEngine(Type t) => t.Assembly == typeof(Player).Assembly && t.Namespace != null && engineSpaces.Contains(t.Namespace);
 
         // The scripts' and the other stand-ins' static fields, as a new process would have them: their first values are

@@ -45,10 +45,12 @@ public class ArmoryTests
     }
 
     [Fact]
-    public void EquippedGearIsTheHerosOwnAndCannotBeSold()
+    public void EquippedGearIsTheHerosOwnAndCannotBeSoldAndASwitchedHeroIsKept()
     {
-        InventoryPage page = Open(Ui.Town2());
+        MenuController menu = Ui.Town2();
+        InventoryPage page = Open(menu);
         PlayerManager player = PlayerManager.Instance;
+        player.GetCurrentCharacterStatus().AddExperience(5000, true);
         EquitableItem sword = Starter(16);
         Ui.Drag(Cell(page, sword).GetItemDraggingObject(), page.slotRefList[2]);
         int gold = player.GetGold();
@@ -60,6 +62,14 @@ public class ArmoryTests
 
         page.ChangeCharacter();
         Player.Step();
+        // The town's profile shows Crimson, as does the next start.
+        ProfileMenu profile = menu.profileMenuRef;
+        Character.CharacterStatus crimson = player.GetCurrentCharacterStatus();
+        Assert.Equal(("Crimson", true, false), (profile.playerName.text, profile.playerImageMale.activeSelf, profile.playerImageFemale.activeSelf));
+        Assert.Equal(crimson.GetCharacterLevel().ToString(), profile.playerLevel.text);
+        Assert.Equal(crimson.GetCurrentStamina() + " / " + crimson.GetMaxStamina(), profile.playerStaminaRef.text);
+        page = Open(Town.Continue());
+        player = PlayerManager.Instance;
         Assert.Equal(1u, player.GetCurrentSelectedCharacterId());
         Assert.Empty(Shown(page));
         page.ChangeCharacter();
