@@ -25,7 +25,7 @@ public class ProfileMenu : MonoBehaviour {
 	private int maxExp;
 	private Character.CharacterStatus playerStatus;
 
-	void Start () {
+	void ShowHero () {
 		// Only ids 1 and 2 are handled; any other id leaves both portraits and the name text as
 		// set in the scene.
 		if (Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId () == 1) {
@@ -44,7 +44,7 @@ public class ProfileMenu : MonoBehaviour {
 	/// subscribing, so the screen is filled before any change event arrives.
 	/// </summary>
 	public void Initialize () {
-		Start ();
+		ShowHero ();
 		OnPlayerGoldUpdated (Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetGold ());
 
 		Character.CharacterStatus playerStatus = Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentCharacterStatus ();
