@@ -71,8 +71,8 @@ public class AchievementBoard : MonoBehaviour {
     #region Public methods
 
     /// <summary>
-    /// Builds a new panel for every achievement on each call and never destroys earlier ones, so
-    /// each repeated call adds another full set of children.
+    /// Builds a new panel for every achievement on each call, first destroying the panels built by
+    /// earlier calls.
     /// </summary>
     public void ShowBoard (MenuController menuControllerRef, QuestBoard questBoardRef)
     {
@@ -117,6 +117,10 @@ public class AchievementBoard : MonoBehaviour {
         /// Initialize each panel and find a selected one.
         /// </remarks>
         int count = 0;
+        selectedAchievementPanel = null;
+        foreach (AchievementPanel oldPanel in achievementListRef.GetComponentsInChildren <AchievementPanel> (true)) {
+            Destroy (oldPanel.gameObject);
+        }
         // Only the panel whose id matches the saved title has its equip button disabled; if no id
         // matches, selectedAchievementPanel stays null.
         uint selectedTitleId = Singleton <PlayerManager>.Instance.GetSelectedAchievementTitleId ();

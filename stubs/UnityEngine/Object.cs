@@ -79,7 +79,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)Player.Add(this, typeof(T));
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T GetComponentInChildren<T>() => (T)(object)(Search(typeof(T), true).FirstOrDefault() ?? (placeholder ? GetComponent(typeof(T)) : null));
-        public T[] GetComponentsInChildren<T>() => Search(typeof(T), true).Cast<T>().ToArray();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Search(typeof(T), !includeInactive).Cast<T>().ToArray();
 
         internal Component GetComponent(Type type)
         {
@@ -134,6 +134,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) => go.CompareTag(tag);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)

@@ -115,6 +115,11 @@ public class QuestsTests
         AchievementPanel[] panels = menu.questContainerRef.gameObject.GetComponentsInChildren<AchievementPanel>();
         Assert.Equal(PlayerManager.Instance.GetAchievementList().Count, panels.Length);
         Assert.All(panels, p => Assert.False(p.equipButtonRef.gameObject.activeSelf));
+
+        menu.questContainerRef.gameObject.GetComponentInChildren<AchievementBoard>().ClickToClose();
+        board.ClickToShowAchievementBoard();
+        Player.Step();
+        Assert.Equal(panels.Length, menu.questContainerRef.gameObject.GetComponentsInChildren<AchievementPanel>().Length);
         Assert.Empty(Player.Exceptions);
     }
 }
