@@ -152,12 +152,11 @@ public class ArtifactDatabase : MonoBehaviour
         List<ArtifactDataPart> artifactParts;
 
         /// <summary>
-        /// The log line reads parts 0 to 4, so every group must have at least five parts or
-        /// construction throws.
+        /// The log line writes the names of all parts in the group, whatever their count.
         /// </summary>
         public ArtifactData(string artifactGroup,string artifactBonus, List<ArtifactDataPart> artifactParts)
         {
-            Debug.Log(artifactParts[0].GetName() + " " + artifactParts[1].GetName() + " " + artifactParts[2].GetName() + " " + artifactParts[3].GetName() + " " + artifactParts[4].GetName());
+            Debug.Log(string.Join(" ", artifactParts.ConvertAll(p => p.GetName()).ToArray()));
             this.artifactGroup = artifactGroup;
             this.artifactBonus = artifactBonus;
             this.artifactParts = artifactParts;
