@@ -11,6 +11,7 @@ public class CameraShake : MonoBehaviour
 	float					currentMagnitudeX;
 	float					currentMagnitudeY;
 	Vector3					originalCamPos;
+	bool					isShaking;
 
 
 	public void Shake()
@@ -24,16 +25,20 @@ public class CameraShake : MonoBehaviour
 		currentMagnitudeX = magnitudeX;
 		currentMagnitudeY = magnitudeY;
 
+		if (isShaking)
+			StopShaking();
+
 		StartCoroutine("RunShaking");
 	}
 
 	/// <summary>
-	/// The start position is captured at each run, so starting a shake while another is running
-	/// makes the shifted position the new rest point.
+	/// The start position is captured at each run; a shake that is still running is stopped and
+	/// its rest point restored before a new one starts.
 	/// </summary>
 	IEnumerator RunShaking() {
 		float elapsed = 0.0f;
 		originalCamPos = transform.position;
+		isShaking = true;
 
 		while (elapsed < currentShakeDuration) {
 
@@ -53,11 +58,13 @@ public class CameraShake : MonoBehaviour
 		}
 
 		transform.position = originalCamPos;
+		isShaking = false;
 	}
 
 	public void StopShaking(){
 
 		StopCoroutine("RunShaking");
+		isShaking = false;
 		// The original position is restored even if the coroutine stopped partway.
 		transform.position = originalCamPos;
 
