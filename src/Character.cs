@@ -946,7 +946,6 @@ public class Character : MonoBehaviour {
 				
 				// Head for the facing direction if a target is in sight
 				List<Ground> attackableGroundList = GetTargetingGroundList(basicInfo.GetSightRange(), true);
-				bool isTargetInSight = false;
 
 				foreach (Ground attackableGround in attackableGroundList)
 				{
@@ -955,10 +954,9 @@ public class Character : MonoBehaviour {
 					// An enemy in sight makes the unit keep heading in its facing direction
 					// instead of a random one. The cell test that follows still decides whether
 					// the step can be taken.
-					if (attackTarget != null && !attackTarget.GetIsInvisible() && attackTarget.GetIsPlayer() != GetIsPlayer())
+					if (attackTarget != null && !attackTarget.GetIsInvisible() && attackTarget.GetIsPlayer() != GetIsPlayer() && UnitPosition.IsInsideList(posList, ConvertFacingAngleToUnitPosition(facingAngle)))
 					{
 						selectedDir = ConvertFacingAngleToUnitPosition(facingAngle);
-						isTargetInSight = true;
 					}
 				}
 
@@ -972,6 +970,14 @@ public class Character : MonoBehaviour {
 
 						// Remove selected direction
 						posList.RemoveAt(randomNo);
+					}
+					else
+					{
+						int selectedIndex = UnitPosition.GetIndexOfFirstSameValue(posList, selectedDir);
+						if (selectedIndex >= 0)
+						{
+							posList.RemoveAt(selectedIndex);
+						}
 					}
 
 					// Check selected spot
@@ -1009,13 +1015,6 @@ public class Character : MonoBehaviour {
 
 							remainingActionPoint--;
 						}
-					}
-
-					// No step toward a target in sight ends the patrol; that same step would be
-					// tried again on every pass.
-					if (!isAvailableSpace && isTargetInSight)
-					{
-						remainingActionPoint = 0;
 					}
 				}
 				else
@@ -1140,7 +1139,6 @@ public class Character : MonoBehaviour {
 			{
 				groundForPath.ResetPathFinding();
 			}
-			targetGround.ResetPathFinding();
 		}
 
 		if (GameManager.Instance.gameViewCameraRef.GetIsZoomingIn())
@@ -1696,8 +1694,8 @@ public class Character : MonoBehaviour {
 
 	/// <summary>
 	/// Marks the unit dead and frees its ground before hiding. The ground it died on is kept so a
-	/// revive can put it back there. A hidden unit's GameObject is destroyed after 5 seconds, so a
-	/// revive has to happen before then.
+	/// revive can put it back there. A hidden unit's GameObject is destroyed after 5 seconds unless
+	/// a revive comes before then.
 	/// </summary>
 	public virtual void Die(bool needToHide = true)
 	{
@@ -1722,6 +1720,7 @@ public class Character : MonoBehaviour {
 	public virtual void ReviveCharacter(int revivingHitpoint)
 	{
 		isDead = false;
+		CancelInvoke("OnBeingDestroyed");
 
 		characterGraphicRef.SetActive(true);
 
@@ -2982,6 +2981,7 @@ public class Character : MonoBehaviour {
 				if (targetGround.GetPrevGround() == null || distance < targetGround.GetPathDistance())
 				{
 					targetGround.SetPath(currentGround, distance);
+					pathFindingGroundList.Add(targetGround);
 				}
 			}
 
@@ -3000,6 +3000,7 @@ public class Character : MonoBehaviour {
                     if (targetGround.GetPrevGround() == null || distance < targetGround.GetPathDistance())
 					{
 						targetGround.SetPath(currentGround, distance);
+						pathFindingGroundList.Add(targetGround);
 					}
 				}
 

@@ -113,6 +113,16 @@ public class BattleTests
         Assert.Equal(level + 1, status.GetCharacterLevel());
         Assert.Equal(points + 1, status.GetSkillPoint());
         Assert.Equal(status.CalculateMaxExperience(level + 1), status.GetMaxExperience());
+
+        // An enemy on patrol that sees the hero straight ahead, past an ally it cannot step through, walks another way.
+        Ground[] line = Battle.Grounds(game).Select(g => Enumerable.Range(0, 3).Select(i => game.GetGround(g.GetGroundPosition().GetX() + i, g.GetGroundPosition().GetY())).ToArray())
+            .First(l => l.All(g => g != null && g.GetOccupier() == null && !g.GetIsBlocked()));
+        game.SpawnEnemy(line[0], Character.FacingAngles.RIGHT, false);
+        game.SpawnEnemy(line[1], Character.FacingAngles.RIGHT, false);
+        hero.ChangeGround(line[2]);
+        bool moved = false;
+        Assert.True(System.Threading.Tasks.Task.Run(() => line[0].GetOccupier().ProcessMoveWithAI(() => moved = true)).Wait(5000));
+        Assert.True(Boot.StepUntil(() => moved));
         Assert.Empty(Player.Exceptions);
     }
 
