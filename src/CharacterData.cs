@@ -195,11 +195,11 @@ public class CharacterInfo
 
     /// <summary>
     /// The stats objects are shared, not copied, so setters on one clone's base stats affect the
-    /// other. isAttackTypeChangeable is recomputed from the current attack type. A changeable info
-    /// already switched to MELEE gives a clone that cannot change.
+    /// other. isAttackTypeChangeable is copied from this info, so a clone of a changeable info
+    /// stays changeable.
     /// </summary>
     public CharacterInfo Clone() {
-        return new CharacterInfo(
+        CharacterInfo clone = new CharacterInfo(
             this.characterId,
             this.characterName,
             this.characterPrefabPath,
@@ -219,6 +219,8 @@ public class CharacterInfo
             this.rewardGold,
             this.sightRange
         );
+        clone.isAttackTypeChangeable = this.isAttackTypeChangeable;
+        return clone;
     }
 
     public uint GetCharacterId() {
