@@ -371,10 +371,25 @@ public class Dungeon {
         }
         else
         {
-            // On failure it retries at a new random spot in the same room, with no limit. A room
-            // with no free Floor tile will recurse until the stack overflows.
+            // On failure it retries at a new random spot in the same room, as long as the room
+            // still has a free Floor tile. Otherwise the placement fails.
+            if (!HasFreeTile(_roomIndex)) return false;
             return PlaceObject(_tile, _roomIndex);
         }
+    }
+
+    bool HasFreeTile(int _roomIndex)
+    {
+        if (roomList.Count == 0) return false;
+        Rect r = roomList[_roomIndex];
+        for (int x = (int)r.xMin + 1; x < (int)r.xMax - 1; ++x)
+        {
+            for (int y = (int)r.yMin + 1; y < (int)r.yMax - 1; ++y)
+            {
+                if (GetTile(x, y) == Tile.Floor && !CheckAreaTile(new Rect(new Vector2(x, y), new Vector2(3, 3)), Tile.ClosedDoor)) return true;
+            }
+        }
+        return false;
     }
 
     public Tile GetTile(int _x,int _y) {
@@ -431,10 +446,10 @@ public class Dungeon {
             }
         }
 
-        // The call repeats with the same arguments until it finds a match. With None it picks a
-        // new random direction each time. A fixed direction the room lacks, such as North for a
-        // room entered from the south, never returns.
-        return GetDoorInRoom(_room,_dir);
+        // The call repeats until it finds a match. With None it picks a new random direction each
+        // time; a fixed direction the room lacks moves on to the next side, North after East, so
+        // two calls for the same side give the same door.
+        return GetDoorInRoom(_room, _dir == Direction.None ? _dir : (Direction)((int)_dir % (int)Direction.East + 1));
     }
 
     public int GetRoomId(int _x, int _y) {
@@ -465,6 +480,22 @@ public class Dungeon {
         if (!MakeRoom(width / 2, height / 2, (Direction)Random.Range(1, 4), true, exitPos))
         {
             return;
+        }
+
+        //generate features
+        if (difficultMode != Mode.Boss && difficultMode != Mode.Training)
+        {
+            // The room loop starts at 1 because the first room already exists, so at most
+            // _maxRoom-1 more features are added. Boss and Training dungeons stay a single room
+            // with no wall clusters or traps.
+            for (int room = 1; room < _maxRoom; ++room)
+            {
+                if (!CreateFeature())
+                {
+                    Debug.Log("Unable to place more features (placed " + room + ").");
+                    break;
+                }
+            }
         }
 
         for (int i = 0; i < roomList.Count; i++)
@@ -499,29 +530,17 @@ public class Dungeon {
             }
         }
 
-        //generate features, walls, traps
+        //generate walls, traps
         if (difficultMode != Mode.Boss && difficultMode != Mode.Training)
         {
-            // The room loop starts at 1 because the first room already exists, so at most
-            // _maxRoom-1 more features are added. Boss and Training dungeons stay a single room
-            // with no wall clusters or traps.
-            for (int room = 1; room < _maxRoom; ++room)
-            {
-                if (!CreateFeature())
-                {
-                    Debug.Log("Unable to place more features (placed " + room + ").");
-                    break;
-                }
-            }
-
             for (int i = 0; i < roomList.Count; i++)
             {
                 InitRoomWall(roomList[i]);
             }
 
             // No room may hold more than maxTrap traps. The loop gives up once every room is full
-            // (roomCount * maxTrap). It also gives up when PlaceObject fails, which only happens
-            // with no rooms.
+            // (roomCount * maxTrap). It also gives up when PlaceObject fails, which happens with
+            // no rooms or when the chosen room has no free Floor tile.
             while (trapList.Count < numberOfTraps)
             {
                 int index = Random.Range(0, roomList.Count);
@@ -825,10 +844,12 @@ public class Dungeon {
             int doorY = 0;
 
             roomList.Add(room);
+            // A side without its own door uses the connecting door at _x, _y for masking.
+            Vector2 northDoor = new Vector2(_x, _y), southDoor = northDoor, westDoor = northDoor, eastDoor = northDoor;
 
             // A room entered from the south skips its north door, and so on for each side, so it
             // gets no door facing back toward where it came from. The first room always gets all
-            // four, and the fixed exitList[0..3] lookups in the masking loop rely on that.
+            // four.
             if (_dir != Direction.South || _firstRoom)
             {
                 // A random door sits two tiles in from the room's left edge and at least three
@@ -841,6 +862,7 @@ public class Dungeon {
                 // later picks a random tile along this line as the start of the next room, so new
                 // rooms can attach anywhere along a wall.
                 exitList.Add(new DoorClass(roomList.Count - 1, new Rect(doorX, doorY, room.width, 1), Direction.North));
+                northDoor = new Vector2(doorX, doorY);
                 SetTile(doorX, doorY, Tile.ClosedDoor, roomList.Count - 1);
                 // Boss mode widens each door to three tiles by adding a ClosedDoor on each side of
                 // the centre tile.
@@ -856,6 +878,7 @@ public class Dungeon {
                 doorX = exitPos == 0 ? (int)Random.Range(room.xMin + 2, room.xMax - 3) : (int)room.xMin + exitPos;
                 doorY = (int)room.yMax;
                 exitList.Add(new DoorClass(roomList.Count - 1, new Rect(doorX, room.yMax, room.width, 1), Direction.South));
+                southDoor = new Vector2(doorX, doorY);
                 SetTile(doorX, doorY, Tile.ClosedDoor, roomList.Count - 1);
                 if (difficultMode == Mode.Boss)
                 {
@@ -869,6 +892,7 @@ public class Dungeon {
                 doorX = (int)room.xMin - 1;
                 doorY = exitPos == 0 ? (int)Random.Range(room.yMin + 2, room.yMax -3) : (int)room.yMin + exitPos;
                 exitList.Add(new DoorClass(roomList.Count - 1, new Rect(doorX, doorY, 1, room.height), Direction.West));
+                westDoor = new Vector2(doorX, doorY);
                 SetTile(doorX, doorY, Tile.ClosedDoor, roomList.Count - 1);
                 if (difficultMode == Mode.Boss)
                 {
@@ -882,6 +906,7 @@ public class Dungeon {
                 doorX = (int)room.xMax;
                 doorY = exitPos == 0 ? (int)Random.Range(room.yMin + 2, room.yMax - 3) : (int)room.yMin + exitPos;
                 exitList.Add(new DoorClass(roomList.Count - 1, new Rect(doorX, doorY, 1, room.height), Direction.East));
+                eastDoor = new Vector2(doorX, doorY);
                 SetTile(doorX, doorY, Tile.ClosedDoor, roomList.Count - 1);
                 if (difficultMode == Mode.Boss)
                 {
@@ -894,18 +919,16 @@ public class Dungeon {
             {
                 for (int x = (int)room.xMin - 1; x < (int)(room.xMax + 1); ++x)
                 {
-                    // The first four entries of exitList are always the four doors of the first
-                    // room, because the first room adds a door on every side in North, South,
-                    // West, East order. Every later room is masked against those same four doors,
-                    // not its own, so its corner tiles come from where the first room's doors sit.
-                    if (x == exitList[0].GetRect().x && y == exitList[0].GetRect().y) continue;
-                    if (x == exitList[1].GetRect().x && y == exitList[1].GetRect().y) continue;
-                    if (x == exitList[2].GetRect().x && y == exitList[2].GetRect().y) continue;
-                    if (x == exitList[3].GetRect().x && y == exitList[3].GetRect().y) continue;
+                    // Each room is masked against its own four door positions, so its corner
+                    // tiles come from where its own doors sit.
+                    if (x == northDoor.x && y == northDoor.y) continue;
+                    if (x == southDoor.x && y == southDoor.y) continue;
+                    if (x == westDoor.x && y == westDoor.y) continue;
+                    if (x == eastDoor.x && y == eastDoor.y) continue;
                     if (GetTile(x, y) == Tile.Unused)
                     {
                         //North West
-                        if (x < exitList[0].GetRect().x && y < exitList[2].GetRect().y)
+                        if (x < northDoor.x && y < westDoor.y)
                         {
                             if (x == (int)room.xMin - 1 || y == (int)room.yMin - 1)
                             {
@@ -915,7 +938,7 @@ public class Dungeon {
                         }
                          
                         //North East
-                        if (x > exitList[0].GetRect().x && y < exitList[3].GetRect().y)
+                        if (x > northDoor.x && y < eastDoor.y)
                         {
                             if (x == (int)room.xMax || y == (int)room.yMin - 1)
                             {
@@ -925,7 +948,7 @@ public class Dungeon {
                         }
 
                         //South West
-                        if (x < exitList[1].GetRect().x && y > exitList[2].GetRect().y)
+                        if (x < southDoor.x && y > westDoor.y)
                         {
                             if (x == (int)room.xMin - 1 || y == (int)room.yMax)
                             {
@@ -934,7 +957,7 @@ public class Dungeon {
                             }
                         }
                         //South East
-                        if (x > exitList[1].GetRect().x && y > exitList[3].GetRect().y)
+                        if (x > southDoor.x && y > eastDoor.y)
                         {
                             if (x == (int)room.xMax || y == (int)room.yMax)
                             {
