@@ -71,8 +71,8 @@ public class EnemyCharacter : Character {
     public override List<Ground> GetAttackableGroundList(bool onlyForFacingAngle, bool canPassThroughWall = false)
     {
         // Melee bosses use their own pattern: for each checked direction, the tile bodyRadius away
-        // plus its two sideways neighbours, with the sideways axis taken from the current facing
-        // for every direction.
+        // plus its two sideways neighbours, with the sideways axis taken across each checked
+        // direction.
         if (GetBasicInfo ().GetCharacterType () == CharacterData.CharacterTypes.MELEE_ENEMY_BOSS) {
             Character.UnitPosition currentPosition = CurrentGround.GetGroundPosition();
 
@@ -107,7 +107,7 @@ public class EnemyCharacter : Character {
 
                 attackablePositionList.Add (curPos);
 
-                switch (GetFacingAngle()) {
+                switch (angle) {
                 case FacingAngles.UP:
                 case FacingAngles.DOWN:
                     attackablePositionList.Add (curPos + Character.UnitPosition.Left);
@@ -326,9 +326,9 @@ public class EnemyCharacter : Character {
             currentGround = GameManager.Instance.GetGround (moveCurrentPosition.GetX (), moveCurrentPosition.GetY ());
 
             foreach (EnemyCharacter observer in currentGround.GetObserverList()) {
-                // Another observing enemy that is confused makes this enemy chase itself.
+                // Another observing enemy that is confused chases this enemy.
                 if (this != observer && observer.GetIsConfusing ()) {
-                    SetChasingTarget (this, 3);
+                    observer.SetChasingTarget (this, 3);
                 }
             }
         }
@@ -381,8 +381,12 @@ public class EnemyCharacter : Character {
 
         // A counter-attack ignores action points; a normal attack keeps going only while at least
         // one attack cost is left, so with a cost of 2 and 5 points it can swing at most twice.
-        while (!isAttackFinished && (GetIsCounteringAttack () || GetCurrentActionPoint () >= _attackCost)) {
+        while (!isAttackFinished && _enemyAttackData.GetAttackTargetList ().Any (t => !t.GetIsDead ()) && (GetIsCounteringAttack () || GetCurrentActionPoint () >= _attackCost)) {
             foreach (Character attackTarget in _enemyAttackData.GetAttackTargetList ()) {
+                if (attackTarget.GetIsDead ()) {
+                    continue;
+                }
+
                 while (!attackTarget.GetIsIdle ()) {
                     yield return null;
                 }
@@ -452,7 +456,6 @@ public class EnemyCharacter : Character {
                         // A killed target gets a fixed one-second pause, since it will never go
                         // back to idle and waiting for it would never end.
                         if (attackTarget.GetIsDead ()) {
-                            isAttackFinished = true;
                             yield return new WaitForSeconds (1.0f);
                         } else {
                             // Waits until the target has also finished any counter-attack of its
