@@ -658,6 +658,7 @@ public class GameManager : MonoBehaviour
                 {
                     currentSelectedSkill.OnSkillCancelled();
                     HideSelectedSkillButtonHighlight();
+                    currentSelectedSkill = null;
                 }
 
                 // The attackable list is copied because ClearCurrentAttackableGroundList empties
