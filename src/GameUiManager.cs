@@ -478,9 +478,13 @@ public class GameUiManager : MonoBehaviour
                     _skillButton.SetWarningMessage2("Skill Has Been Used");
                 }
             }
+            else
+            {
+                isConditionMet = true;
+            }
 
-            // Non-hostile skills fall through with isConditionMet false, so they are marked as not
-            // meeting the condition, and no warning is set for them.
+            // Passive skills are always marked as meeting the condition, and no warning is set for
+            // them.
             _skillButton.SetIsMeetingCondition(isConditionMet);
 
             if (isConditionMet)
