@@ -743,7 +743,7 @@ public class InventoryPage : MenuPageWithInventoryBox
     {
         EquitableItem itemData = PlayerManager.Instance.GetCurrentCharacterEquippedItemData(2);
 
-        if (itemData != null)
+        if (itemData != null && itemData.GetInfo().GetBodyPart() != ItemData.BodyPart.BOTH)
         {
             SetEquippedItem(itemData, itemData.GetInfo().GetBodyPart());
         }
