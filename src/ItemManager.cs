@@ -63,7 +63,7 @@ public class ItemManager : Singleton<ItemManager> {
 
     /// <summary>
     /// Rolls a random item and rarity again and again until the rarity's itemLevel is at most
-    /// level. If no item has a rarity that low, the loop never ends.
+    /// level. If no item has a rarity that low, level is raised to the lowest itemLevel of any rarity.
     /// </summary>
     public EquitableItem InitNewItem(int level)
     {        
@@ -71,6 +71,12 @@ public class ItemManager : Singleton<ItemManager> {
         int itemId = -1;
         int rarity = -1;        
         int demandLevel = -1;
+
+        int minLevel = int.MaxValue;
+        foreach (var info in itemInfoList)
+            foreach (var r in info.GetItemRarityList())
+                if (r.itemLevel < minLevel) minLevel = r.itemLevel;
+        if (level < minLevel) level = minLevel;
         
         do
         {            
