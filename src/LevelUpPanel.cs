@@ -95,12 +95,12 @@ public class LevelUpPanel : MonoBehaviour
             playerLevelText.text = playerStatue.GetCharacterLevel().ToString();
             playerExperinceText.text = playerStatue.GetCurrentExperience().ToString() + " / " + playerStatue.GetMaxExperience().ToString();
 
-            ShowProgresslyIncrease(damageBonusStatueText, nextStats.GetAttackDamage());
-            ShowProgresslyIncrease(defenseBonusStatueText, nextStats.GetDefense());
-            ShowProgresslyIncrease(dodgeBonusStatueText, nextStats.GetDodge());
-            ShowProgresslyIncrease(criticalBonusStatueText, nextStats.GetCritical());
-            ShowProgresslyIncrease(blockBonusStatueText, nextStats.GetBlock());
-            ShowProgresslyIncrease(hitBonusStatueText, nextStats.GetHit());
+            ShowProgresslyIncrease(damageBonusStatueText, nextStats.GetAttackDamage() - currentStats.GetAttackDamage());
+            ShowProgresslyIncrease(defenseBonusStatueText, nextStats.GetDefense() - currentStats.GetDefense());
+            ShowProgresslyIncrease(dodgeBonusStatueText, nextStats.GetDodge() - currentStats.GetDodge());
+            ShowProgresslyIncrease(criticalBonusStatueText, nextStats.GetCritical() - currentStats.GetCritical());
+            ShowProgresslyIncrease(blockBonusStatueText, nextStats.GetBlock() - currentStats.GetBlock());
+            ShowProgresslyIncrease(hitBonusStatueText, nextStats.GetHit() - currentStats.GetHit());
 
 
             damageStatueText.text = currentStats.GetAttackDamage().ToString();
