@@ -236,9 +236,13 @@ public class MarketPage : MenuPageWithInventoryBox
 
         for (int i = 0; i < Galretix.Framework.Util.Singleton<TransactionManager>.Instance.GetItemList().Count; i++)
         {
-            // The "as" cast gives null for anything that is not an EquitableItem, and the next
-            // line then dereferences it, so the selection is expected to hold only equipment.
+            // The "as" cast gives null for anything that is not an EquitableItem, and such items
+            // are skipped here.
             EquitableItem removeItem = Galretix.Framework.Util.Singleton<TransactionManager>.Instance.GetItemList()[i] as EquitableItem;
+            if (removeItem == null)
+            {
+                continue;
+            }
             // Equipped items add to the repair total but not to the sell total, matching SellList,
             // which removes them from the sale.
             if (!Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetAllPlayerEquipmentIdList().Contains(removeItem.GetNewItemId()))
