@@ -48,11 +48,17 @@ public class MenuPageWithInventoryBox : MonoBehaviour
     {
       this.canvasRef = canvasRef;
 
-      // The slot count is raised to the item count so every item gets a slot; items past the
-      // storage size are drawn with the overload indicator instead.
-      if (numberOfSlots < itemList.Count)
+      // The slot count is raised to the item count, plus one when the add slot button sits among
+      // the items, so every item gets a slot; items past the storage size are drawn with the
+      // overload indicator instead.
+      int requiredSlots = itemList.Count;
+      if (addingSlotPosition >= 0 && addingSlotPosition < itemList.Count)
       {
-        numberOfSlots = itemList.Count;
+        requiredSlots++;
+      }
+      if (numberOfSlots < requiredSlots)
+      {
+        numberOfSlots = requiredSlots;
       }
 
       // Worked example: 10 slots in 4 columns gives ceil(2.5) = 3 rows, the last row holding 2
@@ -128,8 +134,8 @@ public class MenuPageWithInventoryBox : MonoBehaviour
                 }
               }
             });
-            // Counting the button here means the loop places numberOfSlots item slots plus the
-            // button; without it the button position would be reused by an item slot.
+            // Counting the button here means it takes one of the numberOfSlots positions; without
+            // it the button position would be reused by an item slot.
             currentCreatedSlotNumber++;
           }
           else if (currentCreatedSlotNumber < numberOfSlots) //normal weapon slot
