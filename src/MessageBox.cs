@@ -120,8 +120,10 @@ public class MessageBox : MonoBehaviour
 
     //---------------------------Start Add more flexible button ------------------------------//
     public static MessageEvent ShowMessageBox(Canvas canvas,string title ,string message ,System.Collections.Generic.List<System.Action<MessageEvent>> callBackList){    
-        // Uses OkPrefab as it stands; it is only loaded by the default ShowMessageOk overload, so
-        // it can still be null at this point.
+        // Uses OkPrefab, loading it from the default path if it has not been loaded yet.
+        if(OkPrefab == null){
+            OkPrefab = (GameObject)Resources.Load(DefualtPath + "MessageBoxOk", typeof(GameObject));
+        }
         MessageEvent messageEvent = CreateMessageEvent(canvas,OkPrefab,"DEFAULT",title,message,Vector2.zero,callBackList);
         return messageEvent;
     }
