@@ -49,7 +49,7 @@ public class MyCollection
 
             foreach (string str in floatArray)
             {
-                floatList.Add(float.Parse(str));
+                floatList.Add(float.Parse(str, System.Globalization.CultureInfo.InvariantCulture));
             }
         }
         return floatList;
