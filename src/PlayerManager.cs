@@ -478,15 +478,14 @@ public class PlayerManager : Singleton<PlayerManager>
     }
 
     /// <summary>
-    /// This assumes every item in itemList is an EquitableItem. A scroll here makes the cast give
-    /// null, and the call on it throws.
+    /// Items in itemList that are not an EquitableItem, such as scrolls, are skipped.
     /// </summary>
     public EquitableItem GetItemData(uint itemId)
     {
         for (int i = 0; i < itemList.Count; i++)
         {
             EquitableItem item = itemList[i] as EquitableItem;
-            if (item.GetNewItemId() == itemId)
+            if (item != null && item.GetNewItemId() == itemId)
             {
                 return item;
             }
@@ -505,7 +504,7 @@ public class PlayerManager : Singleton<PlayerManager>
     {
         for (int i = 0; i < itemList.Count; i++)
         {
-            if ((itemList[i] as EquitableItem).GetNewItemId() == itemId)
+            if (itemList[i] is EquitableItem && (itemList[i] as EquitableItem).GetNewItemId() == itemId)
             {
                 index = i;
                 return true;
