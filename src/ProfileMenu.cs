@@ -140,7 +140,9 @@ public class ProfileMenu : MonoBehaviour {
 		int expMaxValue = selectedCharacterStatus.GetMaxExperience ();
 
 		playerExpRef.text = expCurrentValue.ToString() + " / " + expMaxValue.ToString();
-		// playerExpFill is not null-checked here, unlike playerExpRef above.
-		UpdateBarFillCalculation (playerExpFill, expCurrentValue - expPreviousMaxValue, expMaxValue - expPreviousMaxValue);
+		// playerExpFill is null-checked separately, so a screen may show the text alone.
+		if(playerExpFill != null) {
+			UpdateBarFillCalculation (playerExpFill, expCurrentValue - expPreviousMaxValue, expMaxValue - expPreviousMaxValue);
+		}
 	}
 }
