@@ -325,7 +325,8 @@ public class Dungeon {
         var rand = Random.Range(0, 100);
         if (rand < Galretix.Framework.Util.Singleton<PropsManager>.Instance.ShowWallPropsPercetage())
         {
-            return Galretix.Framework.Util.Singleton<PropsManager>.Instance.GeneratePropsBaseArea(Vector2.one, true).id;
+            var props = Galretix.Framework.Util.Singleton<PropsManager>.Instance.GeneratePropsBaseArea(Vector2.one, true);
+            if (props != null) return props.id;
         }
         return -1;
     }

@@ -59,11 +59,21 @@ public class PropsManager : Singleton<PropsManager>
 
 	/// <summary>
 	/// Rerolls recursively until a prop fits the wall flag and the area. If no prop can fit, this
-	/// never returns and the stack overflows.
+	/// returns null.
 	/// </summary>
 	public WallTileData.Props GeneratePropsBaseArea(Vector2 area, bool onWall)
 	{
 		List<WallTileData.Props> proplist = dungeonType.propsList;
+		bool anyFits = false;
+		for (int i = 0; i < proplist.Count; i++) {
+			if (proplist [i].onWall == onWall && area.x >= proplist [i].unitSize.x && area.y >= proplist [i].unitSize.y) {
+				anyFits = true;
+				break;
+			}
+		}
+		if (!anyFits) {
+			return null;
+		}
 		// The dice index is used straight into propsList, so propsTileDic must stay in the same
 		// order as propsList.
 		int core = DiceRoll.Dice (propsTileDic);
