@@ -96,9 +96,9 @@ public abstract class Skill {
 
 				tag = "[p" + k + "]";
 				if (outputDesc.Contains(tag)) {
-					// float.Parse follows the current culture, so a "0.25" parameter may fail
-					// under a comma-decimal locale.
-					outputDesc = outputDesc.Replace(tag, (float.Parse(desiredData.parameterList[k]) * 100f).ToString());
+					// Parsed with the invariant culture, so a "0.25" parameter reads the same
+					// under any locale.
+					outputDesc = outputDesc.Replace(tag, (float.Parse(desiredData.parameterList[k], System.Globalization.CultureInfo.InvariantCulture) * 100f).ToString());
 				}
 
 				// Inside the loop, so [r] is only replaced when the level has at least one

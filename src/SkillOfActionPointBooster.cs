@@ -17,6 +17,6 @@ public class SkillOfActionPointBooster : Skill {
 
 	public int GetBonusActionPoint() {
 		// The first parameter is parsed as a float and floored, so "2.7" gives 2.
-		return Mathf.FloorToInt(float.Parse(GetCurrentUpgradeableData().parameterList[0]));
+		return Mathf.FloorToInt(float.Parse(GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -157,12 +157,12 @@ public class SkillOfAreaDamage : CastableSkill
 
 	public float GetAreaDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public int GetAreaRadius ()
 	{
 		// Radius is floored, so "1.9" gives 1.
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [1]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -21,6 +21,6 @@ public class SkillOfAttackDamageBooster : Skill
 
 	public float GetBonusAttackDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

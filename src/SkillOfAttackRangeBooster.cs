@@ -22,6 +22,6 @@ public class SkillOfAttackRangeBooster : Skill
 	public int GetBonusAttackRange ()
 	{
 		// Fractional range is floored, so "1.5" adds 1.
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

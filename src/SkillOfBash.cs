@@ -62,11 +62,11 @@ public class SkillOfBash: TargetableSkill
 
 	public int GetStunDuration ()
 	{
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public float GetStunDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

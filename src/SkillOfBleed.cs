@@ -63,17 +63,17 @@ public class SkillOfBleed : TargetableSkill
 
 	public float GetInitialDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public float GetDamageRatePerTurn ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public int GetBleedDuration ()
 	{
 		// Turn count is floored from the third parameter.
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [2]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [2], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

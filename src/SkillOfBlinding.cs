@@ -142,16 +142,16 @@ public class SkillOfBlinding : TargetableSkill
 
 	public int GetEffectRadius ()
 	{
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public float GetBlindingDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public int GetEffectDuration ()
 	{
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [2]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [2], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -42,11 +42,11 @@ public class SkillOfCounterAttack : Skill
 
 	public int GetCounterAttackType ()
 	{
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public float GetChance ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -167,6 +167,6 @@ public class SkillOfCrescentSlash : TargetableSkill
 
 	public float GetSlashDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -23,11 +23,11 @@ public class SkillOfCriticalStrike : Skill
 
 	public float GetSuccessRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public float GetDamageMultiplier ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

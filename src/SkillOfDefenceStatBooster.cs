@@ -21,6 +21,6 @@ public class SkillOfDefenceStatBooster : Skill
 
 	public float GetBonusDefenseStatRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

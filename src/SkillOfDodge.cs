@@ -21,6 +21,6 @@ public class SkillOfDodge : Skill
 
 	public float GetSuccessRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

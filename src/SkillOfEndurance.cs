@@ -43,11 +43,11 @@ public class SkillOfEndurance : Skill
 
 	public float GetDamageReduction ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [0]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public int GetEffectDuration ()
 	{
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [1]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture));
 	}
 }

@@ -132,11 +132,11 @@ public class SkillOfFireball : TargetableSkill
 	public int GetEffectRadius ()
 	{
 		// Radius is floored from the first parameter.
-		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0]));
+		return Mathf.FloorToInt (float.Parse (GetCurrentUpgradeableData ().parameterList [0], System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public float GetEffectDamageRate ()
 	{
-		return float.Parse (GetCurrentUpgradeableData ().parameterList [1]);
+		return float.Parse (GetCurrentUpgradeableData ().parameterList [1], System.Globalization.CultureInfo.InvariantCulture);
 	}
 }

@@ -127,13 +127,13 @@ public class SkillOfGust : CastableSkill
     public float GetGustDamageRate()
     {
         // Damage rate: multiplier applied to the owner's attack damage for each hit.
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public int GetGustAmount()
     {
         // Hit count is stored as a float string and floored, so "2.9" gives 2 hits.
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public class GustAttackData

@@ -20,6 +20,6 @@ public class SkillOfHitStatBooster : Skill
 
     public float GetBonusHitStatRate()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

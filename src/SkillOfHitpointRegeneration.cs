@@ -39,11 +39,11 @@ public class SkillOfHitpointRegeneration : Skill
 
     public int GetHpRegenRate()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public int GetRegenInterval()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

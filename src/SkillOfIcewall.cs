@@ -69,6 +69,6 @@ public class SkillOfIcewall : TargetableSkill
 
     public int GetEffectDuration()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -20,6 +20,6 @@ public class SkillOfIgnoreDefence : Skill
 
     public float GetChance()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

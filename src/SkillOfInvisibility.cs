@@ -41,6 +41,6 @@ public class SkillOfInvisibility : Skill
 
     public int GetEffectDuration()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -163,17 +163,17 @@ public class SkillOfKnockback : TargetableSkill
 
     public float GetKnockbackDamageRate()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public int GetKnockbackDistance()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public float GetDamageRatePerDistance()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[2]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[2], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     private class GroundData

@@ -109,11 +109,11 @@ public class SkillOfMultipleSlash : TargetableSkill
 
     public float GetSlashDamageRate()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public int GetSlashAmount()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[1], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -130,11 +130,11 @@ public class SkillOfPierce : TargetableSkill
 
     public int GetFireDistance()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public float GetDamageRate()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[1]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[1], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

@@ -20,6 +20,6 @@ public class SkillOfSkillDamageBooster : Skill
 
     public int GetBonusSkillDamage()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

@@ -73,6 +73,6 @@ public class SkillOfSteal : TargetableSkill
 
     public float GetSuccessRate()
     {
-    	return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+    	return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

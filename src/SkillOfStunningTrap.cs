@@ -61,6 +61,6 @@ public class SkillOfStunningTrap : TargetableSkill
 
     public int GetStunDuration()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 }

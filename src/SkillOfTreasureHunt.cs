@@ -21,6 +21,6 @@ public class SkillOfTreasureHunt : Skill
 
     public float GetChance()
     {
-        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0]);
+        return float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture);
     }
 }

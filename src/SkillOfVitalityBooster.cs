@@ -19,6 +19,6 @@ public class SkillOfVitalityBooster : Skill
 
     public int GetBonusHitpoint()
     {
-        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0]));
+        return Mathf.FloorToInt(float.Parse(this.GetCurrentUpgradeableData().parameterList[0], System.Globalization.CultureInfo.InvariantCulture));
     }
 }
