@@ -88,7 +88,7 @@ public class SkillEditorPanel : MonoBehaviour {
 			titleRef.GetComponent<Text>().text = statFormat[0];
 			// An unknown kind, or a title with no '|', leaves the prefab's own child states
 			// untouched.
-			switch (statFormat[1]) {
+			switch (statFormat.Length > 1 ? statFormat[1] : string.Empty) {
 				case "n":
 					inputRef.SetActive (true);
 					toggleRef.SetActive (false);
