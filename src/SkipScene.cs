@@ -57,9 +57,8 @@ public class SkipScene : MonoBehaviour {
     }
 
     public bool AnimatorIsPlaying() {
-        // normalizedTime counts loops, so the clip counts as playing while it is below length, not
-        // below 1.
-        return animator.GetCurrentAnimatorStateInfo(0).length > animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
+        // normalizedTime counts loops, so the clip counts as playing while it is below 1.
+        return 1f > animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
     }
 
     void OnStoryComplete() {
