@@ -73,13 +73,14 @@ public class TableClass
 			if (maximumViewSlot.x > 0)
 			{
 				//how many slot per row
-				int remain = listLength % (int)maximumViewSlot.x;
+				int perRow = Mathf.CeilToInt(listLength / maximumViewSlot.y);
+				int remain = perRow % (int)maximumViewSlot.x;
 			
 				//calc how many diff between item total and max slot per row
 				if (remain != 0)
-					column = listLength - remain +  maximumViewSlot.x;
+					column = perRow - remain +  maximumViewSlot.x;
 				else
-					column = listLength;
+					column = perRow;
 			}
 			else
 			{
@@ -97,8 +98,8 @@ public class TableClass
 		{
 			for (int j = 0; j < column; j++)
 			{
-				// Row-major index using maximumViewSlot.x as the row width.
-				int itemIndex = j + (int)(i * maximumViewSlot.x);
+				// Row-major index using column as the row width.
+				int itemIndex = j + (int)(i * column);
 				
 				//instantiate item object
 				GameObject itemObj = GameObject.Instantiate(loadedUIobj) as GameObject;
