@@ -190,6 +190,19 @@ public class TutorialManager : Singleton<TutorialManager> {
 		// Unity treats destroying a null object as a no-op, so this is harmless when no
 		// conversation was set up.
 		Destroy( conversationObject );
+		if( GameManager.Instance != null )
+		{
+			GameManager.Instance.GhostCompleteAction -= SelectGround;
+			GameManager.Instance.PlayerSelectGroundAction -= AttackMonster;
+			GameManager.Instance.PlayerSelectGroundAction -= SkillMonster;
+			GameManager.Instance.PlayerSelectGroundAction -= ExecuteAction;
+			GameManager.Instance.CompleteMissionAction -= CompleteMission;
+		}
+		if( InputManager.Instance != null )
+		{
+			InputManager.Instance.UndoCallback -= DeselectGround;
+			InputManager.Instance.ExecuteCallback -= ExecuteTrigger;
+		}
 		conversationIndex = -1;
 		tutorialProgressing = false;
 		conversationProgress = false;
@@ -241,6 +254,7 @@ public class TutorialManager : Singleton<TutorialManager> {
 			{
 				conversationCompleteCallback();
 			}
+			return;
 		}
 
 		// Events are read from the step after the current one, so at index -1 they prepare step 0
