@@ -77,9 +77,8 @@ public class TutorialPanel : MonoBehaviour
 			talkBubbleClickAreaRef.SetActive( false );
 		}
 
-		// The default filterIndex of -1 passes this test and then fails when filterPoint is
-		// indexed.
-		if( conversationArrow != null && talk.showHighLight && filterIndex < filterPoint.Length )
+		// The default filterIndex of -1 fails this test, so no highlight is shown.
+		if( conversationArrow != null && talk.showHighLight && filterIndex >= 0 && filterIndex < filterPoint.Length )
 		{
 			conversationArrow.transform.localEulerAngles = talk.objRotation;
 			conversationArrow.SetActive(true);
