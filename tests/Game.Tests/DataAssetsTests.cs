@@ -1,4 +1,4 @@
-// Issue 6: the managers started by the Init scene hold the data assets under src/Resources.
+// The data job: the managers started by the Init scene hold the data assets under src/Resources.
 using System;
 using System.Collections.Generic;
 using System.Linq;
