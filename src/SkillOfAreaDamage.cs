@@ -19,8 +19,8 @@ public class SkillOfAreaDamage : CastableSkill
 		//Cast corner skill on self instead of crrently selected ground grid
 		List<Ground> groundList = new List<Ground>();
 		Ground tempGround = GetOwner().TempGround;
-		int centerGroundX = (int) tempGround.GetGroundPosition().GetX();
-		int centerGroundY = (int) tempGround.GetGroundPosition().GetY();
+		int centerGroundX = tempGround.GetGroundPosition().GetX();
+		int centerGroundY = tempGround.GetGroundPosition().GetY();
 		int r = GetAreaRadius();
 		// Side length of the square; radius 2 gives a 5x5 grid.
 		int f = r * 2 + 1;
