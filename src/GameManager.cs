@@ -296,13 +296,13 @@ public class GameManager : MonoBehaviour
             }
             else
             {
-                // Outside challenge mode, id 150 is spawned at most once per battle. It is taken
+                // Outside challenge mode, the mini boss is spawned at most once per battle. It is taken
                 // first and then removed from the pool, and later spawns draw at random from what
                 // is left.
-                if (!Singleton<DataManager>.Instance.GetIsChallengeMode() && enemyIdList.Contains(150))
+                if (!Singleton<DataManager>.Instance.GetIsChallengeMode() && enemyIdList.Contains(DataManager.MINI_BOSS_ID))
                 {
-                    monsterId = 150;
-                    enemyIdList.Remove(150);
+                    monsterId = DataManager.MINI_BOSS_ID;
+                    enemyIdList.Remove(DataManager.MINI_BOSS_ID);
                 }
                 else
                 {
