@@ -279,12 +279,12 @@ public class SkillScrollBox : MenuPageWithInventoryBox
                                         " (Level " + (selectItem as SkillScroll).GetSkillScrollLevel() + ")</color>";
 
                 // Learning always costs 500 gold; a player with exactly 500 can still learn.
-                if(PlayerManager.Instance.GetGold() < 500)
+                if(PlayerManager.Instance.GetGold() < DataManager.LEARN_SKILL_COST)
                 {
                     MessageBox.ShowMessageOk(canvas, "Prefabs/Ui/Repeated/MessageBoxOk",
                                                 "Learn Skill",
                                                 "<color=red>Insufficient gold.</color> Learning " + skillString + 
-                                                " requires <color=red>" + 500 + "</color> gold.",
+                                                " requires <color=red>" + DataManager.LEARN_SKILL_COST + "</color> gold.",
                                                 (_event1) => 
                                                 {
                                                     MessageBox.Close();
@@ -296,14 +296,14 @@ public class SkillScrollBox : MenuPageWithInventoryBox
                     MessageBox.ShowMessageYesNo(canvas, "Prefabs/Ui/Repeated/MessageBoxYesNo",
                                                         "Learn Skill",
                                                         "Do you want to learn " + skillString + " for <color=yellow>" +
-                                                        500 +
+                                                        DataManager.LEARN_SKILL_COST +
                                                         "</color> gold? ",
                                                         (_event) => 
                                                         {                                               
                                                             // Gold is spent and the scroll consumed before the
                                                             // learned skill is recorded and saved, so the saves
                                                             // see all three changes.
-                                                            PlayerManager.Instance.MinusGold(500);
+                                                            PlayerManager.Instance.MinusGold(DataManager.LEARN_SKILL_COST);
 
                                                             PlayerManager.Instance.RemoveSkillScroll(selectItem);
 
