@@ -64,7 +64,7 @@ public class TimerManager : Singleton<TimerManager>
 		double totalSecondsFromQuestRefreshTime = GetDistanceFromLastTimeInSeconds (lastQuestRefreshTime);
 		// Whole refresh periods only: 2500 s gives 2. Callbacks fire once however many periods
 		// passed.
-		int totalRefreshCountFromQuestRefreshTime = Mathf.FloorToInt ((float)(totalSecondsFromQuestRefreshTime / 1200D));
+		int totalRefreshCountFromQuestRefreshTime = Mathf.FloorToInt ((float)(totalSecondsFromQuestRefreshTime / DataManager.QUEST_RESET_INTERVAL));
 		if(totalRefreshCountFromQuestRefreshTime > 0)
 		{
 			if(questRefreshCompleteCallback != null)
@@ -76,7 +76,7 @@ public class TimerManager : Singleton<TimerManager>
 
 			// Moves forward by whole periods only, so the leftover seconds still count toward the
 			// next refresh.
-			SetLastQuestRefreshTime (lastQuestRefreshTime.AddSeconds(totalRefreshCountFromQuestRefreshTime * 1200f), true);
+			SetLastQuestRefreshTime (lastQuestRefreshTime.AddSeconds(totalRefreshCountFromQuestRefreshTime * DataManager.QUEST_RESET_INTERVAL), true);
 		}
 
 		// This is registered after the catch-up refresh above, so that catch-up will not reach
@@ -94,12 +94,12 @@ public class TimerManager : Singleton<TimerManager>
 		}
 
 		double totalSecondsFromStaminaRestorationTime = GetDistanceFromLastTimeInSeconds (lastStaminaRestorationTime);
-		int totalRestorationCountFromStaminaRestorationTime = Mathf.FloorToInt((float)(totalSecondsFromStaminaRestorationTime / 300D));
+		int totalRestorationCountFromStaminaRestorationTime = Mathf.FloorToInt((float)(totalSecondsFromStaminaRestorationTime / DataManager.STAMINA_RESTORATION_INTERVAL));
 		if(totalRestorationCountFromStaminaRestorationTime > 0)
 		{
 			// This call has no null check, so a stamina callback must be added before SetUp runs.
 			staminaRestorationCompleteCallback (totalRestorationCountFromStaminaRestorationTime);
-			SetLastStaminaRestorationTime (lastStaminaRestorationTime.AddSeconds(totalRestorationCountFromStaminaRestorationTime * 300f), true);
+			SetLastStaminaRestorationTime (lastStaminaRestorationTime.AddSeconds(totalRestorationCountFromStaminaRestorationTime * DataManager.STAMINA_RESTORATION_INTERVAL), true);
 		}
 			
 		if(PlayerManager.Instance.GetCurrentCharacterStatus().GetCurrentStamina() < PlayerManager.Instance.GetCurrentCharacterStatus().GetMaxStamina())
@@ -140,7 +140,7 @@ public class TimerManager : Singleton<TimerManager>
 		}
 
 		double questRefreshTimeDistance = GetDistanceFromLastTimeInSeconds (lastQuestRefreshTime);
-		if(questRefreshTimeDistance >= 1200D)
+		if(questRefreshTimeDistance >= DataManager.QUEST_RESET_INTERVAL)
 		{
 			needToShowQuestRefresh = true;
 			// Resets to now rather than adding 1200 s, so any lateness within a frame is lost.
@@ -161,7 +161,7 @@ public class TimerManager : Singleton<TimerManager>
 		{
 			double distance = GetDistanceFromLastTimeInSeconds (lastStaminaRestorationTime);
 
-			if(distance >= 300D)
+			if(distance >= DataManager.STAMINA_RESTORATION_INTERVAL)
 			{
 				staminaRestorationCompleteCallback (1);
 				// One point per elapsed period while the game runs; the restore-stop condition is
@@ -189,7 +189,7 @@ public class TimerManager : Singleton<TimerManager>
 
 	public TimeSpan GetDistanceToNextStaminaRestorationTimeSpan()
 	{
-		return lastStaminaRestorationTime.AddSeconds (300D) - DateTime.UtcNow;
+		return lastStaminaRestorationTime.AddSeconds (DataManager.STAMINA_RESTORATION_INTERVAL) - DateTime.UtcNow;
 	}
 
 	public void SaveLastStaminaRestorationTime()
@@ -321,7 +321,7 @@ public class TimerManager : Singleton<TimerManager>
 
 	public TimeSpan GetDistanceToNextQuestRefreshTimeSpan()
 	{
-		return lastQuestRefreshTime.AddSeconds (1200D) - DateTime.UtcNow;
+		return lastQuestRefreshTime.AddSeconds (DataManager.QUEST_RESET_INTERVAL) - DateTime.UtcNow;
 	}
 
 	public void AddQuestRefreshCompleteCallback(Action callbackFunction)
