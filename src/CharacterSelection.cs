@@ -203,7 +203,7 @@ public class CharacterSelection : MonoBehaviour
 
         // The id 1 selects Crimson. ConfirmCharacterSelection and ShowSelectedCharacter compare
         // against the same ids.
-        Galretix.Framework.Util.Singleton<PlayerManager>.Instance.SetCurrentSelectedCharacterId( 1U );
+        Galretix.Framework.Util.Singleton<PlayerManager>.Instance.SetCurrentSelectedCharacterId( PlayerManager.MALE_CHARACTER_ID );
     }
 
     // ================================================================================================================
@@ -230,7 +230,7 @@ public class CharacterSelection : MonoBehaviour
 
         // The id 2 selects Scarlet, matching the checks in ConfirmCharacterSelection and
         // ShowSelectedCharacter.
-        Galretix.Framework.Util.Singleton<PlayerManager>.Instance.SetCurrentSelectedCharacterId( 2U );
+        Galretix.Framework.Util.Singleton<PlayerManager>.Instance.SetCurrentSelectedCharacterId( PlayerManager.FEMALE_CHARACTER_ID );
     }
 
     // ================================================================================================================
@@ -249,14 +249,14 @@ public class CharacterSelection : MonoBehaviour
         femaleCharacterButtonRef.interactable = false;
 
         // Hide the one which is not selected
-        if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == 1U )
+        if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == PlayerManager.MALE_CHARACTER_ID )
         {
             GooglePlayServiceController.Instance.GATrackEvent( "Character", "Character Selection", "Crimson", 1L );
 
             LeanTween.alpha( femaleCharacterRef, 0f, 0.5f );
             LeanTween.moveLocalX( femaleCharacterRef.gameObject, 600f, 0.5f );
         }
-        else if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == 2U )
+        else if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == PlayerManager.FEMALE_CHARACTER_ID )
         {
             GooglePlayServiceController.Instance.GATrackEvent( "Character", "Character Selection", "Scarlet", 1L );
 
@@ -296,7 +296,7 @@ public class CharacterSelection : MonoBehaviour
 
     private void ShowSelectedCharacter()
     {
-        if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == 1U )
+        if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == PlayerManager.MALE_CHARACTER_ID )
         {
             // The confirmed hero slides toward the centre over 1 s. When it arrives, the game
             // starts 3 s later.
@@ -305,7 +305,7 @@ public class CharacterSelection : MonoBehaviour
                 WaitToStartGame(); 
             } );
         }
-        else if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == 2U )
+        else if ( Galretix.Framework.Util.Singleton<PlayerManager>.Instance.GetCurrentSelectedCharacterId() == PlayerManager.FEMALE_CHARACTER_ID )
         {
             LeanTween.moveLocalX( femaleCharacterRef.gameObject, 185f, 1f ).setOnComplete( () => { 
 

@@ -194,12 +194,12 @@ public class InventoryPage : MenuPageWithInventoryBox
         skillScrollBoxRef.Init(menuControllerRef);
         // Equipped and broken markers are set for both characters, because the storage box is
         // shared between them.
-        UpdateCharacterEquipmentStatus(1u);
-        UpdateCharacterEquipmentStatus(2u);
-        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == 1u)
+        UpdateCharacterEquipmentStatus(PlayerManager.MALE_CHARACTER_ID);
+        UpdateCharacterEquipmentStatus(PlayerManager.FEMALE_CHARACTER_ID);
+        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == PlayerManager.MALE_CHARACTER_ID)
         {
             SelectMaleCharacter();
-        } else if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == 2u)
+        } else if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == PlayerManager.FEMALE_CHARACTER_ID)
         {
             SelectFemaleCharacter();
         }
@@ -784,9 +784,9 @@ public class InventoryPage : MenuPageWithInventoryBox
         isMaleCharacter = true;
 
         // The selected id is written only when it changes.
-        if(PlayerManager.Instance.GetCurrentSelectedCharacterId() != 1u)
+        if(PlayerManager.Instance.GetCurrentSelectedCharacterId() != PlayerManager.MALE_CHARACTER_ID)
         {
-            PlayerManager.Instance.SetCurrentSelectedCharacterId(1u);
+            PlayerManager.Instance.SetCurrentSelectedCharacterId(PlayerManager.MALE_CHARACTER_ID);
         }
         UpdateCurrentCharacterEquipments();
     }
@@ -801,9 +801,9 @@ public class InventoryPage : MenuPageWithInventoryBox
         femaleCharacterRef.SetActive(true);
         isMaleCharacter = false;
 
-        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() != 2u)
+        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() != PlayerManager.FEMALE_CHARACTER_ID)
         {
-            PlayerManager.Instance.SetCurrentSelectedCharacterId(2u);
+            PlayerManager.Instance.SetCurrentSelectedCharacterId(PlayerManager.FEMALE_CHARACTER_ID);
         }
         UpdateCurrentCharacterEquipments();
     }

@@ -32,7 +32,7 @@ public class LevelUpPanel : MonoBehaviour
         InitStatue();
 
         // 캐릭터 구분에 따라
-        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == 1)
+        if (PlayerManager.Instance.GetCurrentSelectedCharacterId() == PlayerManager.MALE_CHARACTER_ID)
         {
             crimson.SetActive(true);
         }

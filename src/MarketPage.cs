@@ -45,8 +45,8 @@ public class MarketPage : MenuPageWithInventoryBox
         
         // Character ids 1 and 2 are the two characters whose equipped items get an indicator after
         // the box is rebuilt.
-        UpdateCharacterEquipmentStatus(1);
-        UpdateCharacterEquipmentStatus(2);
+        UpdateCharacterEquipmentStatus(PlayerManager.MALE_CHARACTER_ID);
+        UpdateCharacterEquipmentStatus(PlayerManager.FEMALE_CHARACTER_ID);
     }
 
     public override void GenerateInfoBox(Canvas canvas, bool isInfoBoxWithButtons, Action OnChange)
@@ -187,8 +187,8 @@ public class MarketPage : MenuPageWithInventoryBox
     public void RefreshList()
     {
         ResetInventoryBox();
-        UpdateCharacterEquipmentStatus(1);
-        UpdateCharacterEquipmentStatus(2);
+        UpdateCharacterEquipmentStatus(PlayerManager.MALE_CHARACTER_ID);
+        UpdateCharacterEquipmentStatus(PlayerManager.FEMALE_CHARACTER_ID);
         totalEarn.text = "0";
         totalSpend.text = "0";
         Galretix.Framework.Util.Singleton<TransactionManager>.Instance.ResetItem();
