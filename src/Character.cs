@@ -1052,7 +1052,7 @@ public class Character : MonoBehaviour {
 		{
 			// Path finding references
 			pathFindingGroundList = new List<Ground>();
-			bool pathNotDiscovered = false;
+			bool isPathDiscovered = false;
 
 			Ground targetGround = chasingTarget.CurrentGround;
 
@@ -1071,9 +1071,9 @@ public class Character : MonoBehaviour {
 				FindShortestPathToTarget(CurrentGround, 0, targetGround, true);
 			}
 			
-			// Despite its name, true here means a usable path has been found. It turns false when
-			// the back links do not lead to the current ground.
-			pathNotDiscovered = true;
+			// True when a usable path has been found. It turns false when the back links do not lead
+			// to the current ground.
+			isPathDiscovered = true;
 			List<Ground> groundsToMove = new List<Ground>();
 
 			// Path has been found, Select grounds for movement
@@ -1086,23 +1086,23 @@ public class Character : MonoBehaviour {
 
 					if (finalDestinationGround == null)
 					{
-						pathNotDiscovered = false;
+						isPathDiscovered = false;
 						break;
 					}
 				}
 
-				if (pathNotDiscovered)
+				if (isPathDiscovered)
 				{
 					groundsToMove.Reverse();
 				}
 			}
 			else
 			{
-				pathNotDiscovered = false;
+				isPathDiscovered = false;
 			}
 
 			// If path is available, Choose action points amount of grounds closest to the ground which the character is standing on
-			if (pathNotDiscovered)
+			if (isPathDiscovered)
 			{
 				int maxGroundToMove = groundsToMove.Count;
 				int actionPoint = GetCurrentActionPoint();
