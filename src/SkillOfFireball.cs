@@ -48,10 +48,10 @@ public class SkillOfFireball : TargetableSkill
 					AudioManagementSystem.Instance.Play_Skills_Fireball();
 
 					float dist = Vector3.Distance(effectObj.transform.position, fireballEndPosition);
-					// Despite the name this is a duration: 20 units takes 2 seconds.
-					float fireballSpeed = dist * 0.1f;
+					// 20 units take 2 seconds.
+					float fireballFlightTime = dist * 0.1f;
 
-					LeanTween.move (effectObj, fireballEndPosition, fireballSpeed).setOnComplete (
+					LeanTween.move (effectObj, fireballEndPosition, fireballFlightTime).setOnComplete (
 					
 						delegate(object paramObj) {
 
