@@ -360,10 +360,7 @@ public class Dungeon {
 
     bool PlaceObject(Tile _tile, int _x, int _y, int _roomIndex)
     {
-        Rect area = new Rect(new Vector2(_x, _y), new Vector2(3, 3));
-        // The area tested is the 3x3 block starting at the tile and growing to +x/+y, not centred
-        // on it. The placement is refused only when that whole block is door tiles.
-        if (GetTile(_x, _y) == Tile.Floor && !CheckAreaTile(area, Tile.ClosedDoor)) {
+        if (IsFreeTile(_x, _y)) {
              SetTile(_x,_y,_tile, _roomIndex, -1);
             // Each placed trap, enemy or boss is recorded, so RemoveRemovableObject can turn it
             // back to Floor later.
@@ -387,10 +384,18 @@ public class Dungeon {
         {
             for (int y = (int)r.yMin + 1; y < (int)r.yMax - 1; ++y)
             {
-                if (GetTile(x, y) == Tile.Floor && !CheckAreaTile(new Rect(new Vector2(x, y), new Vector2(3, 3)), Tile.ClosedDoor)) return true;
+                if (IsFreeTile(x, y)) return true;
             }
         }
         return false;
+    }
+
+    bool IsFreeTile(int _x, int _y)
+    {
+        Rect area = new Rect(new Vector2(_x, _y), new Vector2(3, 3));
+        // The area tested is the 3x3 block starting at the tile and growing to +x/+y, not centred
+        // on it. The placement is refused only when that whole block is door tiles.
+        return GetTile(_x, _y) == Tile.Floor && !CheckAreaTile(area, Tile.ClosedDoor);
     }
 
     public Tile GetTile(int _x,int _y) {
