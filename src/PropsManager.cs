@@ -64,24 +64,22 @@ public class PropsManager : Singleton<PropsManager>
 	public WallTileData.Props GeneratePropsBaseArea(Vector2 area, bool onWall)
 	{
 		List<WallTileData.Props> proplist = dungeonType.propsList;
-		bool anyFits = false;
-		for (int i = 0; i < proplist.Count; i++) {
-			if (proplist [i].onWall == onWall && area.x >= proplist [i].unitSize.x && area.y >= proplist [i].unitSize.y) {
-				anyFits = true;
-				break;
-			}
-		}
-		if (!anyFits) {
+		if (!proplist.Exists (props => Fits (props, area, onWall))) {
 			return null;
 		}
 		// The dice index is used straight into propsList, so propsTileDic must stay in the same
 		// order as propsList.
 		int core = DiceRoll.Dice (propsTileDic);
 
-		if (proplist [core].onWall != onWall || area.x < proplist[core].unitSize.x || area.y < proplist[core].unitSize.y) {
+		if (!Fits (proplist [core], area, onWall)) {
 			return GeneratePropsBaseArea (area, onWall);
 		}
 		return proplist[core];
+	}
+
+	bool Fits(WallTileData.Props props, Vector2 area, bool onWall)
+	{
+		return props.onWall == onWall && area.x >= props.unitSize.x && area.y >= props.unitSize.y;
 	}
 
 	public WallTileData.Props GetPropsData(int id)
