@@ -284,7 +284,8 @@ public class PlayerCharacter : Character {
 
 	IEnumerator RunBeingAttacked (object moveDataObject)
 	{
-		foreach (Character attacker in currentGround.GetAttackerList()) {
+		// A copy is walked, as a counter that kills an attacker takes it off this list (OnEnemyKilled).
+		foreach (Character attacker in new List<Character> (currentGround.GetAttackerList())) {
 
 			if (attacker != null && !attacker.GetIsDead () && attacker.GetIsAttackEnabled ()) {
 

@@ -148,4 +148,35 @@ public class BattleTests
         Assert.Equal(1, hero.GetPathHistoryCount());
         Assert.Equal(points, hero.GetCurrentActionPoint());
     }
+
+    [Fact]
+    public void CounterKillingTheAttackerOnAThreatenedStepLetsTheMoveFinish()
+    {
+        Town.NewGame(1);
+        MenuController menu = Town.Continue();
+        Hero.AddLearnedSkillData(20);
+        Hero.AddEquippedSkill(0, 20);
+        GameManager game = Battle.Enter(menu);
+        Player.Step(30);
+        PlayerCharacter hero = game.GetCurrentPlayerCharacter();
+        // A step the hero may take and a free tile beyond it: an enemy there at 1 hitpoint, turned to the step, swings at
+        // the hero on it and falls to his Counter (which this seed makes fire).
+        Character.UnitPosition p = hero.CurrentGround.GetGroundPosition();
+        Ground[] line = new[] { Character.UnitPosition.Up, Character.UnitPosition.Down, Character.UnitPosition.Left, Character.UnitPosition.Right }
+            .Select(d => Enumerable.Range(1, 2).Select(i => game.GetGround(p.GetX() + i * d.GetX(), p.GetY() + i * d.GetY())).ToArray())
+            .First(l => l[0] != null && l[0].GetIsSelectable() && l[1] != null && l[1].GetOccupier() == null && !l[1].GetIsBlocked());
+        game.SpawnEnemy(line[1], Character.FacingAngles.NONE, false);
+        EnemyCharacter enemy = (EnemyCharacter)line[1].GetOccupier();
+        enemy.UpdateFacingAngles(line[0].GetGroundPosition());
+        enemy.SetCurrentHitpoint(1);
+        Random.seed = 1;
+        game.OnGroundSelected(line[0], false, true, false);
+        Player.Step(30);
+        InputManager.Instance.ClickOnExecuteButton();
+
+        Assert.True(Boot.StepUntil(() => game.GetSelectedCharacter() == null));
+        Assert.True(enemy.GetIsDead());
+        Assert.Equal(line[0], hero.CurrentGround);
+        Assert.Empty(Player.Exceptions);
+    }
 }
