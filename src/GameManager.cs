@@ -1904,9 +1904,9 @@ public class GameManager : MonoBehaviour
             Singleton<AchievementManager>.Instance.OnMonsterKilled();
         }
 
-        // A win is checked on every kill, including tutorial kills and kills made by non-player
-        // attackers.
-        if (CheckForWinningCondition())
+        // A win is checked on every kill until the game has ended (tutorial kills and kills by
+        // non-player attackers too), so a second kill by the same blow does not complete it again.
+        if (!isGameEnded && CheckForWinningCondition())
         {
             if (!Singleton<DataManager>.Instance.GetSelectedStageInfo().GetIsBossStage())
             {

@@ -179,4 +179,31 @@ public class BattleTests
         Assert.Equal(line[0], hero.CurrentGround);
         Assert.Empty(Player.Exceptions);
     }
+
+    [Fact]
+    public void OneBlowKillingTheBossAndAMinionCompletesTheMissionOnce()
+    {
+        Town.NewGame(1);
+        PlayerPrefs.SetString("BrokenArtifactDataList", string.Join(",", Enumerable.Range(31, 5).Concat(Enumerable.Range(41, 5)).Select(id => (id / 10 - 1) + "_" + id + "_0_1_True")));
+        WorldMap world = Battle.OpenMap(Town.Continue());
+        int gold = Hero.GetGold();
+        world.SelectZone(3);
+        Player.Step();
+        world.SelectZone(3);
+        Ui.Answer();
+        Boot.StepUntil(() => Player.Scene == "GameScene");
+        Assert.True(Battle.WaitForTurn());
+        GameManager game = GameManager.Instance;
+        EnemyCharacter boss = game.GetEnemyCharacterList().Single(e => e.GetBasicInfo().GetCharacterType() == CharacterData.CharacterTypes.MELEE_ENEMY_BOSS);
+        Assert.Equal(2, game.GetEnemyCharacterList().Count);
+
+        // The hits a Fireball deals in one frame: the boss, then the minion.
+        foreach (EnemyCharacter enemy in game.GetEnemyCharacterList().OrderBy(e => e != boss).ToArray())
+            enemy.TakeDamage(enemy.GetCurrentHitpoint(), game.GetCurrentPlayerCharacter(), false, true, false, 1f);
+        Boot.StepUntil(() => Object.FindObjectOfType<ResultPage>() != null);
+        Player.Step(90);
+        Assert.Equal(1, GameUiManager.Instance.resultPageContainerRef.childCount);
+        Assert.Equal(gold + game.GetCollectedGold(), Hero.GetGold());
+        Assert.Empty(Player.Exceptions);
+    }
 }
