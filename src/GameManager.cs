@@ -1802,6 +1802,7 @@ public class GameManager : MonoBehaviour
 
     public void OnEnemyKilled(EnemyCharacter targetEnemy, Character attacker)
     {
+        int killedIndex = enemyCharacterList.IndexOf(targetEnemy);
         targetEnemy.ClearCurrentAttackGroundList();
         RemoveEnemyCharacter(targetEnemy);
 
@@ -1917,10 +1918,14 @@ public class GameManager : MonoBehaviour
         }
 
         // A kill removes the enemy from enemyCharacterList, so every later enemy shifts down one
-        // slot. Stepping the cursor back keeps RunCallingEnemyToMove from skipping the enemy that
-        // slid into the freed slot. Any other change to the list order during the enemy turn needs
+        // slot. Stepping the cursor back when the killed enemy sat below it keeps
+        // RunCallingEnemyToMove from skipping the enemy that slid into the freed slot; a kill at or
+        // past the cursor leaves it. Any other change to the list order during the enemy turn needs
         // the same adjustment.
-        enemyIndex--;
+        if (killedIndex < enemyIndex)
+        {
+            enemyIndex--;
+        }
     }
 
     public void OnOneTurnPassed(bool isPlayer)
