@@ -292,8 +292,10 @@ public class EnemyCharacter : Character {
         SetIsCounteringAttackDisabled (false);
 
         // Runs even when the hit was not taken or the enemy died, so every call that gets this far
-        // marks the attacker as a chase target; an attacker that is null is passed on as it is.
-        SetChasingTarget (attacker, 2);
+        // marks the attacker as a chase target; a hit with no attacker (a trap) keeps the chase.
+        if (attacker != null) {
+            SetChasingTarget (attacker, 2);
+        }
 
         return isDamageTaken;
     }
