@@ -26,7 +26,8 @@ public class BuffOfBleeding : Buff {
 
 	private void ShowEffect() {
 
-		// Show effect.
+		// Show effect, in place of the previous turn's.
+		GameObject.Destroy(effectObject);
 		effectObject = GameObject.Instantiate(Resources.Load(GetGraphicRefPath())) as GameObject;
 		// Placed at a world position and not parented, so the effect does not follow the owner.
 		effectObject.transform.position = GetOwner().effectContainerRef.position + new Vector3(-0.2f, 0f, 0f);
@@ -43,7 +44,7 @@ public class BuffOfBleeding : Buff {
 	{
 		ShowEffect();
 
-        // Each Execute call deals the per-turn damage once and spawns a new effect object.
+        // Each Execute call deals the per-turn damage once and replaces the effect object.
         GetOwner().TakeDamage(damagerPerTurn, attacker, false, true, false, 1f);
 	}
 
@@ -57,8 +58,7 @@ public class BuffOfBleeding : Buff {
 
     public override void OnBeingRemoved()
     {
-        // Only the latest effect object is held, so earlier ones from repeated Execute calls stay
-        // in the scene.
+        // Only the latest effect object is left; ShowEffect destroyed the earlier ones.
         GameObject.Destroy(effectObject);
 
         if (GetOwner() is EnemyCharacter)
