@@ -78,8 +78,8 @@ public class InGameCharacterInfo : MonoBehaviour
     /// </summary>
     public void UpdateCharacterLevel()
     {
-        // The level comes from the player manager's current status, not from selectedCharacter.
-        levelRef.text = Singleton<PlayerManager>.Instance.GetCurrentCharacterStatus().GetCharacterLevel().ToString();
+        // The level is DataManager's battle level, the one GameManager.SpawnPlayer spawns the hero at.
+        levelRef.text = Singleton<DataManager>.Instance.GetCharacterLevel().ToString();
     }
 
     // ================================================================================================================
