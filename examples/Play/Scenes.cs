@@ -88,8 +88,8 @@ public static class Scenes
             Root("GameUiManager").AddComponent<GameUiManager>();
             Root("InputManager").AddComponent<InputManager>();
             CameraController cameraController = Root("CameraController").AddComponent<CameraController>();
-            cameraController.cameraShakeRef = cameraController.gameObject.AddComponent<CameraShake>();
             cameraController.cameraRef = Child<Camera>(cameraController, "Main Camera");
+            cameraController.cameraShakeRef = cameraController.cameraRef.gameObject.AddComponent<CameraShake>();
             cameraController.cameraRef.gameObject.tag = "MainCamera";
             cameraController.moveSpeedRate = 0.02f;
             game.gameViewCameraRef = cameraController;
