@@ -373,8 +373,12 @@ public class InventoryPage : MenuPageWithInventoryBox
         // box.
         UpdateCurrentCharacterEquipments();
 
-        // The hand guide starts from the first item cell and moves toward a slot from there.
-        handIndicator.transform.position = GetItemObjectInList(0).transform.position;
+        // The hand guide starts from the first item cell, when the box holds one, and moves toward
+        // a slot from there.
+        if (PlayerManager.Instance.GetItemList().Count > 0)
+        {
+            handIndicator.transform.position = GetItemObjectInList(0).transform.position;
+        }
     }
 
     /// <summary>

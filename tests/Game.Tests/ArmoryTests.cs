@@ -45,6 +45,23 @@ public class ArmoryTests
     }
 
     [Fact]
+    public void SellingEveryItemLeavesAnArmoryThatOpensAgain()
+    {
+        InventoryPage page = Open(Ui.Town2());
+        foreach (Item item in PlayerManager.Instance.GetItemList().ToArray())
+        {
+            Ui.Tap(Cell(page, item).GetItemDraggingObject());
+            Ui.Press(page.GetItemInfoBoxComponent().sellButton);
+            Ui.Answer();
+            Ui.Answer();
+        }
+        Assert.Empty(PlayerManager.Instance.GetItemList());
+        page = Open(Town.Continue());
+        Player.Step();
+        Assert.Empty(Player.Exceptions);
+    }
+
+    [Fact]
     public void EquippedGearIsTheHerosOwnAndCannotBeSoldAndASwitchedHeroIsKept()
     {
         MenuController menu = Ui.Town2();
