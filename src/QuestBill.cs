@@ -192,11 +192,12 @@ public class QuestBill : MonoBehaviour
         
         // Accepted Stamp Setup
         acceptStamp.gameObject.SetActive(true);
-        // The stamp starts at 3x scale and shrinks to 1 in 0.1 s; after a further 1 s the detail
-        // view hides itself.
+        // The stamp starts at 3x scale and shrinks to 1 in 0.1 s; after a further 1 s the menu
+        // hides the detail view (and enables the back key) if it still shows this quest.
         acceptStamp.rectTransform.localScale = new Vector3(3.0f, 3.0f, 1.0f);
         
         questAccept = true;
+        QuestManager.QuestData acceptedQuestData = selectedQuestData;
         
         UpdateQuestDescription (selectedQuestData);
 
@@ -207,7 +208,7 @@ public class QuestBill : MonoBehaviour
         Singleton <PlayerManager>.Instance.AddQuest(_newQuestData);
         
         LeanTween.scale(acceptStamp.gameObject, Vector3.one, 0.1f).setEase(LeanTweenType.easeInSine).setOnComplete(() =>
-        { LeanTween.delayedCall(1.0f, ShowDescriptionMenu).setOnCompleteParam (false); });
+        { LeanTween.delayedCall(1.0f, () => { if (selectedQuestData == acceptedQuestData) { menuControllerRef.HideQuestDescription (); } }); });
     }
 
     public void ClickToAbortQuest ()

@@ -41,8 +41,8 @@ public class QuestsTests
         QuestBill bill = board.questBillList.First(b => b.GetSelectedQuestData().GetQuestMode() == QuestManager.QuestType.KILL_MELEE_MONSTER);
         QuestManager.QuestData offered = bill.GetSelectedQuestData();
         QuestSteps.Press(QuestSteps.Open(menu, bill));
-        board.ClickToClosePage();
-        Boot.StepUntil(() => !menu.GetIsLoading());
+        Player.PressKey(KeyCode.Escape);
+        Assert.True(Boot.StepUntil(() => menu.GetCurrentPage() == null, 60));
 
         Achievement slayer = PlayerManager.Instance.GetAchievementList().First(a => a is AchievementOfKillingMonster);
         for (int run = 0; run < 10 && !(PlayerManager.Instance.GetQuestData(offered.GetQuestID()).GetIsCompleted() && slayer.IsAchievementCompleted()); run++)
