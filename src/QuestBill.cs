@@ -138,7 +138,7 @@ public class QuestBill : MonoBehaviour
     #region MonoBehaviour methods
 
     /// <summary>
-    /// Escape closes only the detail view, never the list slots.
+    /// Escape closes only the detail view, never the list slots, and not under an open message box.
     /// </summary>
     private void Update ()
     {
@@ -150,7 +150,7 @@ public class QuestBill : MonoBehaviour
             return;
         }
 
-        if (Input.GetKeyDown (KeyCode.Escape) == true) {
+        if (Input.GetKeyDown (KeyCode.Escape) == true && MessageBox.HasMessageBox () == false) {
             ClickToClose ();
         }
     }
