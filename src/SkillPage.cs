@@ -572,14 +572,14 @@ public class SkillPage : MonoBehaviour
 
 	public void ShowSkillSelection(SkillPanel selectedSkillPanel)
 	{
-		// The hand hint starts from the frame's position before the frame moves, so the tween runs
-		// from the previously selected panel.
-		handIndicator.transform.position = selectionFrameRef.transform.position;
-
 		selectionFrameRef.SetActive(true);
 		selectionFrameRef.transform.SetParent(selectedSkillPanel.transform, false);
 		selectionFrameRef.transform.localPosition = new Vector3(0, 3, 0);
 		selectionFrameRef.transform.localScale = Vector3.one;
+
+		// The hand hint starts from the frame's position on the selected panel, so the tween runs
+		// from that skill to the slot.
+		handIndicator.transform.position = selectionFrameRef.transform.position;
 
 		Skill.SkillInfo skillInfo = selectedSkillPanel.GetSelectedSkillInfo();
 		ShowSkillInformation(skillInfo);
