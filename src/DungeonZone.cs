@@ -175,14 +175,16 @@ public class DungeonZone : MonoBehaviour
 		
 		// Clear preivous map data (for doing off-screen animatoin)
 		if(dungeonMapObject != null) {
-			// Only the latest previous map is kept; if a slide is still running this overwrites
-			// the reference, and that older map is then never destroyed.
+			// Only the latest previous map is kept; a map still sliding out is removed first, so
+			// no older map is left behind.
+			RemovePreviousMapObjects();
 			previousDungeonMapObject = dungeonMapObject;
 		}
 		if(availableLevelIndicatorObjList != null) {
-			// Indicators are copied into the previous list but availableLevelIndicatorObjList is
-			// not cleared, so both lists hold them and keeps growing across pages.
+			// Indicators move into the previous list and availableLevelIndicatorObjList is
+			// cleared, so it holds only the shown page's indicators.
 			previousAvailableLevelIndicatorObjList.AddRange(availableLevelIndicatorObjList);
+			availableLevelIndicatorObjList.Clear();
 		}
 		
 		// Create a new map
