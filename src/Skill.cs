@@ -96,9 +96,9 @@ public abstract class Skill {
 
 				tag = "[p" + k + "]";
 				if (outputDesc.Contains(tag)) {
-					// Parsed with the invariant culture, so a "0.25" parameter reads the same
-					// under any locale.
-					outputDesc = outputDesc.Replace(tag, (float.Parse(desiredData.parameterList[k], System.Globalization.CultureInfo.InvariantCulture) * 100f).ToString());
+					// Parsed and written with the invariant culture, so a "0.25" parameter reads the
+					// same under any locale; at most two decimals, so "1.2" gives 120, not 120.00001.
+					outputDesc = outputDesc.Replace(tag, (float.Parse(desiredData.parameterList[k], System.Globalization.CultureInfo.InvariantCulture) * 100f).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
 				}
 
 				// Inside the loop, so [r] is only replaced when the level has at least one

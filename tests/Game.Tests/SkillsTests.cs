@@ -174,6 +174,7 @@ public class SkillsTests
             {
                 case 2:
                     SkillOfKnockback knock = (SkillOfKnockback)skill;
+                    Assert.StartsWith("Hits a target for 120% damage", skill.GetInfo().GetDescription(1));
                     int moved = Steps(ground, target.CurrentGround);
                     Assert.Equal(Steps(hero.CurrentGround, ground) + moved, Steps(hero.CurrentGround, target.CurrentGround));
                     Assert.Equal(knock.GetOwnerAttackDamage(knock.GetKnockbackDamageRate()) + (knock.GetKnockbackDistance() - moved) * knock.GetOwnerAttackDamage(knock.GetDamageRatePerDistance()), dealt);
