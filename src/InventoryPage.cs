@@ -373,9 +373,9 @@ public class InventoryPage : MenuPageWithInventoryBox
         // box.
         UpdateCurrentCharacterEquipments();
 
-        // The hand guide starts from the first item cell, when the box holds one, and moves toward
-        // a slot from there.
-        if (PlayerManager.Instance.GetItemList().Count > 0)
+        // The hand guide starts from the first item cell, when the box holds gear (relics and
+        // scrolls get no item cell), and moves toward a slot from there.
+        if (PlayerManager.Instance.GetItemList().Exists(item => item is EquitableItem))
         {
             handIndicator.transform.position = GetItemObjectInList(0).transform.position;
         }
