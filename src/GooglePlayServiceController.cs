@@ -142,8 +142,11 @@ public class GooglePlayServiceController : MonoBehaviour
     }
     public double GetTimeDifference_NowAndFirstStarted()
     {
-        // Throws FormatException if SetFirstTimeDateTime has never run, since the key then returns
-        // an empty string.
+        // With no FirstTimeDateTime saved (first start, or after Delete progress) the time counts as 0.
+        if (!PlayerPrefs.HasKey("FirstTimeDateTime"))
+        {
+            return 0;
+        }
         long dataInBinary = Convert.ToInt64(PlayerPrefs.GetString("FirstTimeDateTime"));
         DateTime pastTime = DateTime.FromBinary(dataInBinary);
         double total = GetTimeDifference(DateTime.UtcNow, pastTime);
