@@ -188,11 +188,8 @@ public class GooglePlayServiceController : MonoBehaviour
     private void SendAnalyticsOnQuit()
     {
         double totalGameDurationInSeconds_OverAllTime = GetTimeDifference_NowAndFirstStarted();
-        // Measured from startSessionTime. If StartSession was never called, that is
-        // DateTime.MinValue, which gives a huge duration.
-        double sessionDuration = GetTimeDifference(DateTime.UtcNow, startSessionTime);
         // Sent in whole seconds; the fraction is cut off by the cast to long.
-        GATrackEvent("Duration", "Total duration played", "total game duration", (long)sessionDuration);
+        GATrackEvent("Duration", "Total duration played", "total game duration", (long)totalGameDurationInSeconds_OverAllTime);
         RecordEndSessionTime();
         googleAnalytics.StopSession();
     }
