@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -21,6 +22,13 @@ public class GooglePlayTests
         "money:" + AchievementManager.Instance.GetAchievementInfo(GoldAchievementId).GetAchievementTarget();
 
     static Dictionary<string, double> Reported => PlayGamesPlatform.Instance.achievements;
+
+    static long SecondsSinceFirstStart() =>
+        (long)(System.DateTime.UtcNow - System.DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("FirstTimeDateTime")))).TotalSeconds;
+
+    // The duration the last quit sent in the "Total duration played" event.
+    static long DurationSent(List<string> hits) =>
+        long.Parse(hits.Last(h => h.StartsWith("LogEvent(Duration, Total duration played")).Split(", ")[3].TrimEnd(')'));
 
     [Fact]
     public void SignInFromSettingsReportsAchievementsAndHeroChoiceIsLogged()
@@ -46,7 +54,7 @@ public class GooglePlayTests
     }
 
     [Fact]
-    public void SignedOutNothingIsReportedUntilTheNextStartSignsIn()
+    public void SignedOutNothingIsReportedUntilTheNextStartSignsInAndAQuitSendsTheTimeSinceTheFirstStart()
     {
         CheatCodeTests.WithCheats(() => Town.NewGame());
         string firstPlayed = PlayerPrefs.GetString("FirstTimeDateTime");
@@ -54,11 +62,24 @@ public class GooglePlayTests
         CheatCodeTests.Enter(CollectGoldAchievement());
         Assert.Empty(Reported);
 
-        Town.Continue();
+        List<string> hits = GooglePlayServiceController.Instance.googleAnalytics.hits;
+        long played = SecondsSinceFirstStart();
+        MenuController menu = Town.Continue();
+        Assert.InRange(DurationSent(hits), played, SecondsSinceFirstStart());
         Assert.True(GoogleAchievementManager.IsUserAuthenticated());
         Assert.Equal(100, Reported["YOUR_ACHIEVEMENT_ID_GOLD"]);
         Assert.Equal(firstPlayed, PlayerPrefs.GetString("FirstTimeDateTime"));
         Assert.NotEqual("", PlayerPrefs.GetString("LastPlayedTime"));
         Assert.Contains("StartSession()", GooglePlayServiceController.Instance.googleAnalytics.hits);
+
+        // Quit at the title after Delete progress: no first start is saved, so the time sent counts as 0.
+        OpenSettings(menu);
+        menu.ClickToDeleteProgress();
+        Boot.StepUntil(() => Player.Scene == "StartingScene");
+        hits = GooglePlayServiceController.Instance.googleAnalytics.hits;
+        Application.Quit();
+        Assert.Empty(Player.Exceptions);
+        Assert.Equal(0, DurationSent(hits));
+        Assert.Equal("StopSession()", hits.Last());
     }
 }
