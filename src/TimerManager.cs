@@ -46,7 +46,7 @@ public class TimerManager : Singleton<TimerManager>
 					// Each entry is stored as key_time_seconds, so a key or a time string that
 					// contains '_' or ',' would break this parse.
 					string[] value = key.Split ('_'); 
-					InitRestorationTimer (DateTime.Parse (value [1]), int.Parse (value [2]), value [0], false);
+					InitRestorationTimer (DateTime.Parse (value [1], System.Globalization.CultureInfo.InvariantCulture), int.Parse (value [2]), value [0], false);
 				}
 			}
 		}
@@ -54,7 +54,7 @@ public class TimerManager : Singleton<TimerManager>
 		if(PlayerPrefs.HasKey(LAST_QUEST_REFRESH_TIME))
 		{
 			string rawString = PlayerPrefs.GetString (LAST_QUEST_REFRESH_TIME);
-			SetLastQuestRefreshTime (DateTime.Parse (rawString), false);
+			SetLastQuestRefreshTime (DateTime.Parse (rawString, System.Globalization.CultureInfo.InvariantCulture), false);
 		}
 		else
 		{
@@ -86,7 +86,7 @@ public class TimerManager : Singleton<TimerManager>
 		if(PlayerPrefs.HasKey(LAST_STAMINA_RESTORATION_TIME))
 		{
 			string rawString = PlayerPrefs.GetString (LAST_STAMINA_RESTORATION_TIME);
-			SetLastStaminaRestorationTime (DateTime.Parse (rawString), false);
+			SetLastStaminaRestorationTime (DateTime.Parse (rawString, System.Globalization.CultureInfo.InvariantCulture), false);
 		}
 		else
 		{
@@ -194,9 +194,9 @@ public class TimerManager : Singleton<TimerManager>
 
 	public void SaveLastStaminaRestorationTime()
 	{
-		// Saved as ToString in the local culture and read back with DateTime.Parse, so the saved
-		// text has to parse in the same culture.
-		PlayerPrefs.SetString (LAST_STAMINA_RESTORATION_TIME, lastStaminaRestorationTime.ToString ());
+		// Saved and read back (DateTime.Parse in SetUp) in the invariant culture, so the saved text
+		// does not depend on the device's language.
+		PlayerPrefs.SetString (LAST_STAMINA_RESTORATION_TIME, lastStaminaRestorationTime.ToString (System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public void AddStaminaRestorationCompleteCallback(Action<int> callbackFunction)
@@ -253,7 +253,7 @@ public class TimerManager : Singleton<TimerManager>
 			if(count > 0)
 				rawString += ",";
 
-			rawString += key + "_" + lastArtifactRestorationTime[key] + "_" + restorationValue[key];
+			rawString += key + "_" + ((DateTime)lastArtifactRestorationTime[key]).ToString (System.Globalization.CultureInfo.InvariantCulture) + "_" + restorationValue[key];
 			count++;
 		}
 
@@ -316,7 +316,7 @@ public class TimerManager : Singleton<TimerManager>
 
 	public void SaveLastQuestRefreshTime()
 	{
-		PlayerPrefs.SetString (LAST_QUEST_REFRESH_TIME, lastQuestRefreshTime.ToString ());
+		PlayerPrefs.SetString (LAST_QUEST_REFRESH_TIME, lastQuestRefreshTime.ToString (System.Globalization.CultureInfo.InvariantCulture));
 	}
 
 	public TimeSpan GetDistanceToNextQuestRefreshTimeSpan()

@@ -23,8 +23,8 @@ public class TimersTests
         }
         PlayerManager.Instance.SaveForAllGainingStamina();
         Application.Quit();
-        PlayerPrefs.SetString("LastStaminaRestorationTime", (DateTime.UtcNow - staminaAge).ToString());
-        PlayerPrefs.SetString("LastQuestRefreshTime", (DateTime.UtcNow - refreshAge).ToString());
+        PlayerPrefs.SetString("LastStaminaRestorationTime", (DateTime.UtcNow - staminaAge).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("LastQuestRefreshTime", (DateTime.UtcNow - refreshAge).ToString(System.Globalization.CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         return saved;
     }
