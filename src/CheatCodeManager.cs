@@ -180,9 +180,9 @@ public class CheatCodeManager : Singleton<CheatCodeManager> {
 						if ( itemIdRarityStrs.Length == 2 ) {
 							var itemId = 0;
 							var itemRarity = 0;
-							if ( int.TryParse(itemIdRarityStrs[0], out itemId) && IsValidItemId(itemId) && int.TryParse(itemIdRarityStrs[1], out itemRarity) && IsValidItemRarity(itemRarity) ) {
-								// Users type rarity as 1 to 5, but InitNewItem takes it
-								// zero-based, so "7-3" creates item 7 with rarity 2.
+							if ( int.TryParse(itemIdRarityStrs[0], out itemId) && IsValidItemId(itemId) && int.TryParse(itemIdRarityStrs[1], out itemRarity) && IsValidItemRarity(itemId, itemRarity) ) {
+								// Users type rarity from 1, but InitNewItem takes it
+								// zero-based, so "7-2" creates item 7 with rarity 1.
 								PlayerManager.Instance.AddItem(ItemManager.Instance.InitNewItem(PlayerManager.GetNextItemId(), itemId, itemRarity - 1));
 								if ( itemIdString != string.Empty ) {
 									itemIdString += ", ";
@@ -330,9 +330,10 @@ public class CheatCodeManager : Singleton<CheatCodeManager> {
 		return skillIdList.Contains(_id) == true;
 	}
 	
-	private bool IsValidItemRarity(int _rarity) {
-		// Rarity uses the 1-to-5 scale that users type, not the zero-based value.
-		if ( _rarity >= 1 && _rarity <= 5 ) {
+	private bool IsValidItemRarity(int _id, int _rarity) {
+		// Rarity uses the scale from 1 that users type, not the zero-based value, up to the
+		// number of rarities the item holds.
+		if ( _rarity >= 1 && _rarity <= ItemManager.Instance.GetItemInfo(_id).GetItemRarityList().Count ) {
 			return true;
 		}
 		return false;

@@ -41,7 +41,7 @@ public class CheatCodeTests
         Assert.Equal(16, added.GetItemId());
         Assert.Equal(ItemData.Rarity.rare, added.GetItemRarity());
 
-        foreach (string code in new[] { "money:lots", "item:16-9", "artifact:99", "win" })
+        foreach (string code in new[] { "money:lots", "item:16-9", "item:7-3", "artifact:99", "win" })
         {
             Enter(code);
             Assert.Equal("Invalid cheat code.", cheat.messageRef.text);
