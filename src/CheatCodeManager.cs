@@ -261,10 +261,12 @@ public class CheatCodeManager : Singleton<CheatCodeManager> {
 		}
 		else if ( input.ToLower() == "resetmarket" ) {
 			var marketData = PlayerManager.Instance.LoadMarketData();
-			// This moves the last refresh back by one full reset interval, so the market counts as
-			// expired without changing the interval.
-			marketData.lastRefreshTime = marketData.lastRefreshTime.Subtract(DataManager.MARKET_RESET_INTERVAL);
-			PlayerManager.Instance.SaveMarketData(marketData);
+			// A saved market's last refresh moves back by one full reset interval, so the market counts
+			// as expired without changing the interval. With none saved it already counts as new stock.
+			if ( marketData != null ) {
+				marketData.lastRefreshTime = marketData.lastRefreshTime.Subtract(DataManager.MARKET_RESET_INTERVAL);
+				PlayerManager.Instance.SaveMarketData(marketData);
+			}
 			ShowMessage("Cheat Code Activated: Reset all the Items in the Market.");
 			correctCheatCode = true;
 		}

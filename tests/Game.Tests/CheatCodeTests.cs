@@ -48,6 +48,7 @@ public class CheatCodeTests
         }
         Assert.Equal(gold + 500, player.GetGold());
         Assert.Equal(items + 1, player.GetItemList().Count);
+        Assert.Equal("Cheat Code Activated: Reset all the Items in the Market.", Enter("resetmarket").messageRef.text);
         Assert.Empty(Player.Exceptions);
 
         Town.Continue();
