@@ -160,8 +160,7 @@ public class QuestBill : MonoBehaviour
     #region public methods
     
     /// <summary>
-    /// Takes an object because LeanTween's setOnCompleteParam supplies the value boxed; it must
-    /// turn into "True" or "False" for bool.Parse.
+    /// Takes an object; it must turn into "True" or "False" for bool.Parse.
     /// </summary>
     public void ShowDescriptionMenu(object show)
     {
