@@ -1,5 +1,6 @@
 // Shared steps of a battle as a player plays it: from the town through the map into a stage, then turns of taps and Execute.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Battle
@@ -24,6 +25,25 @@ public static class Battle
         DungeonZone zone = null;
         Boot.StepUntil(() => (zone = Object.FindObjectOfType<DungeonZone>()) != null);
         return zone;
+    }
+
+    // A new save with every relic of sets 3 and 4 restored, on the world map: zone 3 leads to the final boss.
+    public static WorldMap OpenMapWithSetsRestored()
+    {
+        Town.NewGame(1);
+        PlayerPrefs.SetString("BrokenArtifactDataList", string.Join(",", Enumerable.Range(31, 5).Concat(Enumerable.Range(41, 5)).Select(id => (id / 10 - 1) + "_" + id + "_0_1_True")));
+        return OpenMap(Town.Continue());
+    }
+
+    // Zone 3 tapped twice and the question answered: the final boss's GameScene. Returns the question.
+    public static string EnterFinalBoss(WorldMap world)
+    {
+        world.SelectZone(3);
+        Player.Step();
+        world.SelectZone(3);
+        string question = Ui.Answer();
+        Boot.StepUntil(() => Player.Scene == "GameScene");
+        return question;
     }
 
     // The map, the zone, the stage's button and its Yes: GameScene at the first turn.

@@ -183,15 +183,9 @@ public class BattleTests
     [Fact]
     public void OneBlowKillingTheBossAndAMinionCompletesTheMissionOnce()
     {
-        Town.NewGame(1);
-        PlayerPrefs.SetString("BrokenArtifactDataList", string.Join(",", Enumerable.Range(31, 5).Concat(Enumerable.Range(41, 5)).Select(id => (id / 10 - 1) + "_" + id + "_0_1_True")));
-        WorldMap world = Battle.OpenMap(Town.Continue());
+        WorldMap world = Battle.OpenMapWithSetsRestored();
         int gold = Hero.GetGold();
-        world.SelectZone(3);
-        Player.Step();
-        world.SelectZone(3);
-        Ui.Answer();
-        Boot.StepUntil(() => Player.Scene == "GameScene");
+        Battle.EnterFinalBoss(world);
         Assert.True(Battle.WaitForTurn());
         GameManager game = GameManager.Instance;
         EnemyCharacter boss = game.GetEnemyCharacterList().Single(e => e.GetBasicInfo().GetCharacterType() == CharacterData.CharacterTypes.MELEE_ENEMY_BOSS);

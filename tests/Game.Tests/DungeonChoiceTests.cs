@@ -61,16 +61,10 @@ public class DungeonChoiceTests
     [Fact]
     public void RestoredSetsOpenZonesAndZoneThreeLeadsToTheFinalBoss()
     {
-        Town.NewGame(1);
-        PlayerPrefs.SetString("BrokenArtifactDataList", string.Join(",", Enumerable.Range(31, 5).Concat(Enumerable.Range(41, 5)).Select(id => (id / 10 - 1) + "_" + id + "_0_1_True")));
-        WorldMap world = Battle.OpenMap(Town.Continue());
+        WorldMap world = Battle.OpenMapWithSetsRestored();
         Assert.Equal(new[] { true, true, true }, Shown(world));
 
-        world.SelectZone(3);
-        Player.Step();
-        world.SelectZone(3);
-        Assert.StartsWith("Are you sure you want to enter", Ui.Answer());
-        Boot.StepUntil(() => Player.Scene == "GameScene");
+        Assert.StartsWith("Are you sure you want to enter", Battle.EnterFinalBoss(world));
         Assert.True(Battle.WaitForTurn());
         Assert.True(DataManager.Instance.GetSelectedStageInfo().GetIsBossStage());
         EnemyCharacter boss = Assert.Single(GameManager.Instance.GetEnemyCharacterList(), e => e.GetBasicInfo().GetCharacterType() == CharacterData.CharacterTypes.MELEE_ENEMY_BOSS);
