@@ -149,11 +149,10 @@ public class SkillPanel : MonoBehaviour
 					"Do you want to upgrade <color=yellow>" + selectedSkillInfo.GetSkillName() + "</color> to <color=yellow>Level " + nextLevel + "</color> for <color=yellow>" + price + " gold</color> and <color=yellow> " + selectedSkillInfo.GetSkillPoint() + " </color> Skill Point?",
 					(MessageEvent _event) =>
 					{
-						// The gold is deducted before the level-up result is known, so a failed
-						// upgrade still spends it, and the success box shows regardless.
-						Singleton<PlayerManager>.Instance.MinusGold(price);
+						// The gold is deducted, and the success box shown, only when the level goes up.
 						if(_skillData.UpgradeSkillLevel())
 						{
+							Singleton<PlayerManager>.Instance.MinusGold(price);
 							Singleton<PlayerManager>.Instance.GetCurrentCharacterStatus().MinusSkillPoint(selectedSkillInfo.GetSkillPoint());
 							skillPageRef.UpdateSkillPoint();
 							skillPageRef.ShowSkillInformation(selectedSkillInfo);
@@ -165,13 +164,13 @@ public class SkillPanel : MonoBehaviour
 							{
 								upgradeButtonRef.interactable = false;
 							}
-						}
 
-						MessageBox.ShowMessageOk(skillPageRef.GetCanvas(), "Prefabs/Ui/Repeated/MessageBoxOk", "Upgrade skill", "<color=yellow>" + selectedSkillInfo.GetSkillName() + "</color> has been upgraded to <color=yellow>Level " + _skillData.GetSkillLevel() + "</color>.",
-							(MessageEvent _event1) =>
-							{
-								MessageBox.Close();
-							});
+							MessageBox.ShowMessageOk(skillPageRef.GetCanvas(), "Prefabs/Ui/Repeated/MessageBoxOk", "Upgrade skill", "<color=yellow>" + selectedSkillInfo.GetSkillName() + "</color> has been upgraded to <color=yellow>Level " + _skillData.GetSkillLevel() + "</color>.",
+								(MessageEvent _event1) =>
+								{
+									MessageBox.Close();
+								});
+						}
 					},
 					null);
 			}
