@@ -40,9 +40,9 @@ public class NaturalComparer : Comparer<string>, IDisposable
                 return PartCompare(x1[i], y1[i]);
         }
         if (y1.Length > x1.Length)
-            return 1;
-        else if (x1.Length > y1.Length)
             return -1;
+        else if (x1.Length > y1.Length)
+            return 1;
         else
             return 0;
     }
