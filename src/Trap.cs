@@ -144,9 +144,7 @@ public class Trap
             // Bleed damage per tick uses the same floored fraction of current hitpoints, taken
             // once when the trap fires.
             int damage = Mathf.FloorToInt(bleedDamageRate * targetCharacter.GetCurrentStats().GetHitpoint());
-            // bleedDuration only gates whether bleeding is applied; the buff is built with 3, not
-            // with bleedDuration.
-            BuffOfBleeding Bleeding = new BuffOfBleeding(null,damage,3);
+            BuffOfBleeding Bleeding = new BuffOfBleeding(null,damage,bleedDuration);
             targetCharacter.AddBuff(Bleeding);
         }
         
